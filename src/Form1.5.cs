@@ -19,8 +19,6 @@ namespace LoopPuzzle
         private int cvCount;
         private int endCount;
         private int maxUndo;
-        public static int gridDimensionX;
-        public static int gridDimensionY;
         public static int placeMode;
         public static int solveType;
         public static List<int> buttonEnabled = new List<int>();
@@ -39,10 +37,6 @@ namespace LoopPuzzle
         private string[,] tempData;
         private string[,] orgData;
         private Thread currentThread;
-        private ToolStripButton[] toolStripButton;
-        private Button[] button;
-        public static MyTextBox[] textBox;
-        private PictureBox canvas;
         
         /// <summary>
         /// Checks the 5x5 block of grid points centred on point (j, i), clipped to the grid. It

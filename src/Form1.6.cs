@@ -9,7 +9,6 @@ using System.IO.Compression;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using LogicPuzzleCommon;
 using Microsoft.Win32;
 
 namespace LoopPuzzle

@@ -32,11 +32,6 @@ namespace LoopPuzzle
         /// <summary>
         /// イベント処理のデリゲート型
         /// </summary>
-        private delegate void FollowPlaceNumberDelegate();
-
-        /// <summary>
-        /// イベント処理のデリゲート型
-        /// </summary>
         private delegate void FollowSolvePuzzleDelegate();
 
         /// <summary>
@@ -316,7 +311,7 @@ namespace LoopPuzzle
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.AutoSize = true;
+            this.AutoSize = false;
             this.ClientSize = new Size((int)formWidth, (int)formHeight);
             //
             for (int i = 0; i < this.button.Length; i++)

@@ -894,6 +894,7 @@ namespace LoopPuzzle
                 }
                 placeMode = 3;          // 出題、解答モードへ
                 allSolved = false;
+                saveData = false;
                 tryOver = false;
 
                 // キャンバスの作成

@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.IO;
+using System.Windows.Forms;
+
+namespace LoopPuzzle
+{
+    public partial class Form1 : Form
+    {
+        private int cellSize;
+        private double top0;
+        private Graphics gr;
+        private bool quitProcess;
+        private bool unSolved;
+        private bool tryOver;
+        private bool solveMode;
+        private bool easyPuzzle;
+        private bool saveData = true;
+        private bool mouseDwn;
+        private int currentIndex = -1;
+        private int orgCol;
+        private int orgRow;
+        private int timeCount;
+        private int lineCount;
+        private int hintCount = 60;
+        private Random rand = new Random();
+        private List<int[]> routeData = new List<int[]>();
+        private Color lineColor = Color.Blue;
+        private Color highlightColor = Color.Yellow;
+        private Color backColor = Color.Lavender;
+        private Color foreColor = Color.Red;
+        private Color selectColor = Color.LightSkyBlue;
+        private PrintDialog printDlg;
+        private PrintPreviewDialog previewDlg;
+        private int leftMargin = 100;
+        private int rightMargin = 100;
+        private int topMargin = 100;
+        private int bottomMargin = 100;
+        private PaperSize paperSize;
+        private PaperKind paperKind = PaperKind.A4;
+        private bool landScape;
+        private string currentDirectry;
+        private string lastFile = string.Empty;
+        private FollowPlaceNumberDelegate followPlaceNumberDelegate;
+        private FollowSolvePuzzleDelegate followSolvePuzzleDelegate;
+        private SetStatusLabelDelegate setStatusLabelDelegate;
+
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        public Form1()
+        {
+            // InitializeComponent はこの大きさでテキストボックスを作る
+            gridDimensionX = 10;
+            gridDimensionY = 10;
+            InitializeComponent();
+            followPlaceNumberDelegate = new FollowPlaceNumberDelegate(FollowPlaceNumberOnTable);
+            followSolvePuzzleDelegate = new FollowSolvePuzzleDelegate(FollowSolvePuzzle);
+            setStatusLabelDelegate = new SetStatusLabelDelegate(SetStatusLabel);
+        }
+
+        /// <summary>
+        /// 起動時の初期設定
+        /// </summary>
+        private void Form1_Load(object sender, EventArgs e)
+        {
+            currentDirectry = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "LoopPuzzle");
+            // プリンタがなくても起動できるよう、用紙は固定値で持つ
+            paperSize = new PaperSize("A4", 827, 1169);
+            paperSize.RawKind = (int)paperKind;
+            placeMode = -1;
+            ResizeGridDimension(0, gridDimensionX, gridDimensionY);
+        }
+
+        /// <summary>
+        /// 画面サイズ変更時の再配置
+        /// </summary>
+        private void Form1_SizeChanged(object sender, EventArgs e)
+        {
+            if (isStart && WindowState != FormWindowState.Minimized)
+            {
+                RedrawCanvas();
+            }
+        }
+
+        /// <summary>
+        /// 終了時の処理
+        /// </summary>
+        private void Form1_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            if (!QuitProcess(true))
+            {
+                e.Cancel = true;
+            }
+        }
+
+        /// <summary>
+        /// 未保存データの確認 (1:保存する, 2:キャンセル, その他:保存しない)
+        /// </summary>
+        private int ConfirmSaveData()
+        {
+            DialogResult dr = CustomMessageBox.Show(this, "データが保存されていません。\n保存しますか？", "確認", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+            if (dr == DialogResult.Yes)
+            {
+                return 1;
+            }
+            else if (dr == DialogResult.Cancel)
+            {
+                return 2;
+            }
+            return 0;
+        }
+
+        /// <summary>
+        /// 中止
+        /// </summary>
+        private void toolStripButton7_Click(object sender, EventArgs e)
+        {
+            QuitProcess(false);
+        }
+
+        /// <summary>
+        /// 終了
+        /// </summary>
+        private void toolStripButton10_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+
+        private void textBox_TextChanged(object sender, EventArgs e) { }
+        private void textBox_KeyDown(object sender, KeyEventArgs e) { }
+        private void textBox_KeyUp(object sender, KeyEventArgs e) { }
+        private void textBox_MouseDown(object sender, MouseEventArgs e) { }
+        private void canvas_MouseDown(object sender, MouseEventArgs e) { }
+        private void canvas_MouseUp(object sender, MouseEventArgs e) { }
+        private void toolStripButton5_Click(object sender, EventArgs e) { }
+        private void toolStripButton6_Click(object sender, EventArgs e) { }
+        private void toolStripButton8_Click(object sender, EventArgs e) { }
+        private void toolStripButton9_Click(object sender, EventArgs e) { }
+        private void 読込ToolStripMenuItem_Click(object sender, EventArgs e) { }
+        private void 保存ToolStripMenuItem_Click(object sender, EventArgs e) { }
+        private void ページ設定ToolStripMenuItem_Click(object sender, EventArgs e) { }
+        private void プレビューToolStripMenuItem_Click(object sender, EventArgs e) { }
+        private void 印刷ToolStripMenuItem_Click(object sender, EventArgs e) { }
+    }
+}

@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace LoopPuzzle.Tests
+{
+    /// <summary>
+    /// Starts Form1 the way Program.Main does (shown, so Form1_Load runs) and drives it through
+    /// its own controls: buttons, toolbar items, the canvas and the modal dialogs it opens.
+    /// </summary>
+    internal sealed class Driver : IDisposable
+    {
+        public readonly Form1 Form;
+        /// <summary>Captions of the dialogs answered so far.</summary>
+        public readonly List<string> Dialogs = new List<string>();
+        private readonly System.Windows.Forms.Timer answerTimer = new System.Windows.Forms.Timer();
+        private Action<Form> answer;
+
+        public Driver(int x = 10, int y = 10)
+        {
+            Form = new Form1();
+            Form.Show();
+            Pump(100);
+            if (x != Form1.gridDimensionX || y != Form1.gridDimensionY)
+            {
+                Form.ResizeGridDimension(2, x, y);
+            }
+            answerTimer.Interval = 100;
+            answerTimer.Tick += (s, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != Form && f.Visible && f.Modal);
+                if (dialog != null && answer != null)
+                {
+                    Action<Form> a = answer;
+                    answer = null;
+                    answerTimer.Stop();
+                    Dialogs.Add(dialog.Text);
+                    a(dialog);
+                }
+            };
+        }
+
+        public static void Pump(int ms = 50)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(ms);
+            do
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            while (DateTime.Now < end);
+        }
+
+        public static bool WaitFor(Func<bool> done, int seconds = 60)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!done())
+            {
+                if (DateTime.Now > end)
+                {
+                    return false;
+                }
+                Pump(20);
+            }
+            return true;
+        }
+
+        public Button Button(int i) => (Button)Form.Controls["button" + i];
+
+        public ToolStripItem Tool(int i) => ((ToolStrip)Form.Controls["toolStrip1"]).Items["toolStripButton" + i];
+
+        public string Status(int i) => ((StatusStrip)Form.Controls["statusStrip1"]).Items[i - 1].Text;
+
+        public PictureBox Canvas => Form.Controls.OfType<PictureBox>().Single();
+
+        public int CellSize => (Canvas.Width - 10) / Form1.gridDimensionX;
+
+        /// <summary>Clicks a button, then waits until the worker it started is done (中止 goes grey again).</summary>
+        public void Run(int button)
+        {
+            Button(button).PerformClick();
+            Assert.True(WaitFor(() => !Tool(7).Enabled), "the worker did not finish");
+            Pump();
+        }
+
+        /// <summary>The next modal dialog is handed to <paramref name="act"/>.</summary>
+        public void OnDialog(Action<Form> act)
+        {
+            answer = act;
+            answerTimer.Start();
+        }
+
+        /// <summary>The next modal dialog is answered with the button that has this text.</summary>
+        public void Answer(string text)
+        {
+            OnDialog(d => d.Controls.OfType<Button>().First(b => b.Text == text).PerformClick());
+        }
+
+        public int[] Clues()
+        {
+            return Form1.textBox.Select(t => t.Text == string.Empty ? -1 : int.Parse(t.Text)).ToArray();
+        }
+
+        private Color Pixel(int x, int y) => ((Bitmap)Canvas.Image).GetPixel(x, y);
+
+        /// <summary>Whether the canvas shows the edge from point (i, j) to the right (h) or downward.</summary>
+        public bool Line(bool h, int i, int j)
+        {
+            int cs = CellSize;
+            Color c = h ? Pixel(i * cs + 6 + cs / 2, j * cs + 6) : Pixel(i * cs + 6, j * cs + 6 + cs / 2);
+            return c.ToArgb() == Color.Blue.ToArgb();
+        }
+
+        public bool Highlighted(int col, int row)
+        {
+            return Pixel(col * CellSize + 12, row * CellSize + 12).ToArgb() == Color.Yellow.ToArgb();
+        }
+
+        public int LineCount()
+        {
+            int n = 0;
+            for (int j = 0; j <= Form1.gridDimensionY; j++)
+            {
+                for (int i = 0; i <= Form1.gridDimensionX; i++)
+                {
+                    n += (i < Form1.gridDimensionX && Line(true, i, j) ? 1 : 0) + (j < Form1.gridDimensionY && Line(false, i, j) ? 1 : 0);
+                }
+            }
+            return n;
+        }
+
+        /// <summary>The shown lines are one closed loop and every clue counts its sides.</summary>
+        public void AssertSolved()
+        {
+            int x = Form1.gridDimensionX, y = Form1.gridDimensionY;
+            int[] clues = Clues();
+            for (int r = 0; r < y; r++)
+            {
+                for (int c = 0; c < x; c++)
+                {
+                    int sides = (Line(true, c, r) ? 1 : 0) + (Line(true, c, r + 1) ? 1 : 0) + (Line(false, c, r) ? 1 : 0) + (Line(false, c + 1, r) ? 1 : 0);
+                    Assert.True(clues[c + r * x] < 0 || clues[c + r * x] == sides, $"clue at ({c},{r})");
+                }
+            }
+            // Walk the loop from its first point: every point has 0 or 2 lines and the walk uses them all.
+            Func<int, int, List<Point>> next = (i, j) =>
+            {
+                var n = new List<Point>();
+                if (i < x && Line(true, i, j)) n.Add(new Point(i + 1, j));
+                if (i > 0 && Line(true, i - 1, j)) n.Add(new Point(i - 1, j));
+                if (j < y && Line(false, i, j)) n.Add(new Point(i, j + 1));
+                if (j > 0 && Line(false, i, j - 1)) n.Add(new Point(i, j - 1));
+                return n;
+            };
+            Point start = Point.Empty;
+            for (int j = 0; j <= y; j++)
+            {
+                for (int i = 0; i <= x; i++)
+                {
+                    int d = next(i, j).Count;
+                    Assert.True(d == 0 || d == 2, $"point ({i},{j}) has {d} lines");
+                    if (d == 2 && start == Point.Empty)
+                    {
+                        start = new Point(i, j);
+                    }
+                }
+            }
+            Point prev = start, cur = next(start.X, start.Y)[0];
+            int steps = 1;
+            while (cur != start)
+            {
+                Point n = next(cur.X, cur.Y).First(p => p != prev);
+                prev = cur;
+                cur = n;
+                steps++;
+            }
+            Assert.Equal(LineCount(), steps);
+        }
+
+        public void Dispose()
+        {
+            // Unsaved data is discarded so the window closes without waiting for a person.
+            Answer("No");
+            Form.Close();
+            Pump();
+            answerTimer.Stop();
+            Form.Dispose();
+        }
+    }
+}

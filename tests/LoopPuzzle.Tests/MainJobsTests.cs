@@ -1,0 +1,123 @@
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace LoopPuzzle.Tests
+{
+    public class MainJobsTests
+    {
+        [Fact]
+        public void StartShowsToolbarButtonsGridAndStatusBar()
+        {
+            using (var d = new Driver())
+            {
+                var toolStrip = (ToolStrip)d.Form.Controls["toolStrip1"];
+                var statusStrip = (StatusStrip)d.Form.Controls["statusStrip1"];
+                Assert.Equal(11, toolStrip.Items.OfType<ToolStripButton>().Count());
+                // Docked across the whole window, so no button goes into the overflow.
+                Assert.Equal(d.Form.ClientSize.Width, toolStrip.Width);
+                Assert.False(toolStrip.OverflowButton.Visible);
+                Assert.Equal(d.Form.ClientSize.Height, statusStrip.Bottom);
+                Assert.True(d.Canvas.Top > toolStrip.Bottom && d.Canvas.Bottom < d.Button(0).Top);
+                Assert.Equal("ループパズル (11x11)", d.Form.Text);
+                Assert.True(d.Button(0).Enabled && d.Button(1).Enabled && d.Button(2).Enabled);
+                Assert.False(d.Button(3).Enabled || d.Button(4).Enabled || d.Button(5).Enabled);
+            }
+        }
+
+        [Fact]
+        public void AutoPuzzleShowsCluesAndAsksBeforeReplacingThem()
+        {
+            using (var d = new Driver(5, 5))
+            {
+                d.Run(0);
+                Assert.Equal(3, Form1.placeMode);
+                int[] clues = d.Clues();
+                Assert.Contains(clues, c => c >= 0);
+                Assert.True(d.Button(3).Enabled && d.Button(4).Enabled);
+                // The clock runs once the puzzle is shown.
+                Assert.True(Driver.WaitFor(() => d.Status(2) == "00:00:01", 5));
+
+                d.Answer("Cancel");
+                d.Button(0).PerformClick();
+                Assert.Equal(new[] { "自動出題" }, d.Dialogs);
+                Assert.Equal(clues, d.Clues());
+            }
+        }
+
+        [Fact]
+        public void SolveAllShowsTheLoopHighlightedAndStopsTheClock()
+        {
+            using (var d = new Driver(5, 5))
+            {
+                d.Run(0);
+                d.Run(4);
+                d.AssertSolved();
+                Assert.Contains(Enumerable.Range(0, 25), i => d.Highlighted(i % 5, i / 5));
+                Assert.StartsWith("所要時間", d.Status(2));
+                Assert.True(d.Button(5).Enabled);
+            }
+        }
+
+        [Fact]
+        public void NextStepShowsTenMoreLinesPerClick()
+        {
+            using (var d = new Driver(6, 6))
+            {
+                d.Run(0);
+                d.Run(3);
+                Assert.Equal(10, d.LineCount());
+                d.Run(3);
+                Assert.True(d.LineCount() > 10 && d.LineCount() <= 20);
+            }
+        }
+
+        [Fact]
+        public void ClearAnswerRemovesTheLoopAndKeepsTheClues()
+        {
+            using (var d = new Driver(5, 5))
+            {
+                d.Run(0);
+                int[] clues = d.Clues();
+                d.Run(4);
+                d.Button(5).PerformClick();
+                Assert.Equal(0, d.LineCount());
+                Assert.Equal(clues, d.Clues());
+                Assert.False(d.Highlighted(0, 0) || d.Highlighted(2, 2));
+            }
+        }
+
+        [Fact]
+        public void StopEndsTheGenerationAndGivesTheButtonsBack()
+        {
+            using (var d = new Driver())
+            {
+                d.Button(0).PerformClick();
+                Assert.True(d.Tool(7).Enabled);
+                d.Tool(7).PerformClick();
+                Assert.Equal("スレッドを中止しました。", d.Status(1));
+                Driver.Pump(1000);
+                Assert.Equal(-1, Form1.placeMode);
+                Assert.True(d.Button(0).Enabled && d.Button(1).Enabled && d.Button(2).Enabled);
+                Assert.False(d.Tool(7).Enabled);
+            }
+        }
+
+        [Fact]
+        public void QuitAsksAboutUnsavedDataAndCancelKeepsTheWindow()
+        {
+            using (var d = new Driver(5, 5))
+            {
+                d.Run(0);
+                d.Answer("Cancel");
+                d.Tool(10).PerformClick();
+                Assert.Equal(new[] { "確認" }, d.Dialogs);
+                Assert.True(d.Form.Visible);
+
+                d.Answer("No");
+                d.Tool(10).PerformClick();
+                Assert.False(d.Form.Visible);
+            }
+        }
+    }
+}
