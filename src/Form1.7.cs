@@ -129,10 +129,99 @@ namespace LoopPuzzle
             Close();
         }
 
-        private void textBox_TextChanged(object sender, EventArgs e) { }
-        private void textBox_KeyDown(object sender, KeyEventArgs e) { }
-        private void textBox_KeyUp(object sender, KeyEventArgs e) { }
-        private void textBox_MouseDown(object sender, MouseEventArgs e) { }
+        /// <summary>
+        /// 入力出題で変わった数字をデータに反映
+        /// </summary>
+        private void textBox_TextChanged(object sender, EventArgs e)
+        {
+            if (placeMode == 1)
+            {
+                int index = Array.IndexOf(textBox, sender);
+                currentData[index % gridDimensionX, index / gridDimensionX] = textBox[index].Text;
+                saveData = false;
+            }
+        }
+
+        /// <summary>
+        /// 数字の入力 (0～3 のみ、Delete/Back で消去)
+        /// </summary>
+        private void textBox_KeyDown(object sender, KeyEventArgs e)
+        {
+            Keys key = e.KeyCode;
+            if (key >= Keys.NumPad0 && key <= Keys.NumPad3)
+            {
+                key = key - Keys.NumPad0 + Keys.D0;
+            }
+            if (placeMode == 1 && key >= Keys.D0 && key <= Keys.D3)
+            {
+                SetCellValue(key - Keys.D0 + 1);
+            }
+            else if (placeMode == 1 && (key == Keys.Delete || key == Keys.Back))
+            {
+                SetCellValue(0);
+            }
+            // 矢印キー以外はテキストボックスに直接入れない
+            if (key < Keys.Left || key > Keys.Down)
+            {
+                e.SuppressKeyPress = true;
+            }
+        }
+
+        /// <summary>
+        /// 矢印キーで隣のマスを選択
+        /// </summary>
+        private void textBox_KeyUp(object sender, KeyEventArgs e)
+        {
+            if (placeMode != 1 || currentIndex < 0)
+            {
+                return;
+            }
+            int col = currentIndex % gridDimensionX;
+            int row = currentIndex / gridDimensionX;
+            switch (e.KeyCode)
+            {
+                case Keys.Left:
+                    col--;
+                    break;
+                case Keys.Right:
+                    col++;
+                    break;
+                case Keys.Up:
+                    row--;
+                    break;
+                case Keys.Down:
+                    row++;
+                    break;
+                default:
+                    return;
+            }
+            if (col >= 0 && col < gridDimensionX && row >= 0 && row < gridDimensionY)
+            {
+                SelectTextBox(currentIndex, false);
+                SelectTextBox(col + row * gridDimensionX, true);
+            }
+        }
+
+        /// <summary>
+        /// 入力出題ではマスを選択、パターン出題ではマスの内外を切り替える
+        /// </summary>
+        private void textBox_MouseDown(object sender, MouseEventArgs e)
+        {
+            int index = Array.IndexOf(textBox, sender);
+            if (placeMode == 1)
+            {
+                SelectTextBox(currentIndex, false);
+                SelectTextBox(index, true);
+            }
+            else if (placeMode == 2)
+            {
+                int col = index % gridDimensionX;
+                int row = index / gridDimensionX;
+                isInside[col, row] = !isInside[col, row];
+                textBox[index].BackColor = isInside[col, row] ? highlightColor : backColor;
+            }
+        }
+
         private void canvas_MouseDown(object sender, MouseEventArgs e) { }
         private void canvas_MouseUp(object sender, MouseEventArgs e) { }
         private void toolStripButton5_Click(object sender, EventArgs e) { }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
 using System.Threading;
@@ -70,6 +71,27 @@ namespace LoopPuzzle.Tests
             }
             return true;
         }
+
+        /// <summary>Real input through the X server (xdotool), as a person gives it.</summary>
+        public static void Xdo(string args)
+        {
+            using (Process p = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false }))
+            {
+                while (!p.HasExited)
+                {
+                    Pump(10);
+                }
+            }
+            Pump(100);
+        }
+
+        public static void Click(Control c, int x, int y)
+        {
+            Point pt = c.PointToScreen(new Point(x, y));
+            Xdo($"mousemove {pt.X} {pt.Y} click 1");
+        }
+
+        public static void Click(Control c) => Click(c, c.Width / 2, c.Height / 2);
 
         public Button Button(int i) => (Button)Form.Controls["button" + i];
 
