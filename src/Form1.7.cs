@@ -222,10 +222,135 @@ namespace LoopPuzzle
             }
         }
 
-        private void canvas_MouseDown(object sender, MouseEventArgs e) { }
-        private void canvas_MouseUp(object sender, MouseEventArgs e) { }
-        private void toolStripButton5_Click(object sender, EventArgs e) { }
-        private void toolStripButton6_Click(object sender, EventArgs e) { }
+        /// <summary>
+        /// 点と点の間の近くを押すと、その線を引く／消す
+        /// </summary>
+        private void canvas_MouseDown(object sender, MouseEventArgs e)
+        {
+            mouseDwn = true;
+            if (placeMode != 3 || (allSolved && !isNext) || (currentThread != null && currentThread.IsAlive))
+            {
+                return;
+            }
+            // 線は点 (i*cellSize+6, j*cellSize+6) から次の点まで
+            double x = (e.X - 6) / (double)cellSize;
+            double y = (e.Y - 6) / (double)cellSize;
+            int col = (int)Math.Floor(x);
+            int row = (int)Math.Floor(y);
+            int nearCol = (int)Math.Round(x);
+            int nearRow = (int)Math.Round(y);
+            double dx = Math.Abs(x - nearCol);
+            double dy = Math.Abs(y - nearRow);
+            int[] record;
+            if (dy <= dx && dy < 0.25 && col >= 0 && col < gridDimensionX && nearRow >= 0 && nearRow <= gridDimensionY)
+            {
+                lineH[col, nearRow] = !lineH[col, nearRow];
+                record = new int[] { col, nearRow, lineH[col, nearRow] ? 1 : 0 };
+            }
+            else if (dx < dy && dx < 0.25 && row >= 0 && row < gridDimensionY && nearCol >= 0 && nearCol <= gridDimensionX)
+            {
+                lineV[nearCol, row] = !lineV[nearCol, row];
+                record = new int[] { nearCol, row, lineV[nearCol, row] ? 3 : 2 };
+            }
+            else
+            {
+                return;
+            }
+            // 元に戻した先の記録は捨てる
+            cvData.RemoveRange(endCount, cvData.Count - endCount);
+            cvData.Add(record);
+            endCount = maxUndo = cvData.Count;
+            cvCount = cvData.Count - 1;
+            ShowRecords();
+        }
+
+        private void canvas_MouseUp(object sender, MouseEventArgs e)
+        {
+            mouseDwn = false;
+        }
+
+        /// <summary>
+        /// 元に戻る
+        /// </summary>
+        private void toolStripButton5_Click(object sender, EventArgs e)
+        {
+            if (endCount > 0)
+            {
+                endCount--;
+                SetRecordLine(cvData[endCount]);
+            }
+        }
+
+        /// <summary>
+        /// やり直し
+        /// </summary>
+        private void toolStripButton6_Click(object sender, EventArgs e)
+        {
+            if (endCount < maxUndo)
+            {
+                endCount++;
+                SetRecordLine(cvData[endCount - 1]);
+            }
+        }
+
+        /// <summary>
+        /// 記録の線を、表示する記録 (先頭から endCount 件) の中での最後の状態にする
+        /// </summary>
+        private void SetRecordLine(int[] record)
+        {
+            bool on = false;
+            for (int k = 0; k < endCount; k++)
+            {
+                if (cvData[k][0] == record[0] && cvData[k][1] == record[1] && cvData[k][2] / 2 == record[2] / 2)
+                {
+                    on = (cvData[k][2] % 2 == 1);
+                }
+            }
+            if (record[2] < 2)
+            {
+                lineH[record[0], record[1]] = on;
+            }
+            else
+            {
+                lineV[record[0], record[1]] = on;
+            }
+            ShowRecords();
+        }
+
+        /// <summary>
+        /// 記録を endCount 件まで表示し、引いた線で解けていれば時計を止めて内側を表示する
+        /// </summary>
+        private void ShowRecords()
+        {
+            SetIndexFromLine(-1);
+            if (IsAllSolved())
+            {
+                // 内側の判定は線のない所を 0 として行う
+                SetIndexFromLine(0);
+                GetIsInside();
+                SetIndexFromLine(-1);
+                EnableTimer(false);
+            }
+            DrawLinkLine1(endCount);
+            toolStripButton[5].Enabled = (endCount > 0);
+            toolStripButton[6].Enabled = (endCount < maxUndo);
+        }
+
+        /// <summary>
+        /// 盤面の線 (lineH/lineV) を indexH/indexV に写す (線のない所は off)
+        /// </summary>
+        private void SetIndexFromLine(int off)
+        {
+            for (int j = 0; j < gridDimensionY + 1; j++)
+            {
+                for (int i = 0; i < gridDimensionX + 1; i++)
+                {
+                    indexH[i + j * (gridDimensionX + 1)] = lineH[i, j] ? 1 : off;
+                    indexV[i + j * (gridDimensionX + 1)] = lineV[i, j] ? 1 : off;
+                }
+            }
+        }
+
         private void toolStripButton8_Click(object sender, EventArgs e) { }
         private void toolStripButton9_Click(object sender, EventArgs e) { }
         private void 読込ToolStripMenuItem_Click(object sender, EventArgs e) { }

@@ -139,23 +139,34 @@ namespace LoopPuzzle.Tests
             return c.ToArgb() == Color.Blue.ToArgb();
         }
 
+        /// <summary>A real click on the middle of the edge from point (i, j) to the right (h) or downward.</summary>
+        public void Draw(bool h, int i, int j)
+        {
+            int cs = CellSize;
+            Click(Canvas, h ? i * cs + 6 + cs / 2 : i * cs + 6, h ? j * cs + 6 : j * cs + 6 + cs / 2);
+        }
+
+        /// <summary>The edges the canvas shows, as (horizontal, i, j).</summary>
+        public List<Tuple<bool, int, int>> Lines()
+        {
+            var lines = new List<Tuple<bool, int, int>>();
+            for (int j = 0; j <= Form1.gridDimensionY; j++)
+            {
+                for (int i = 0; i <= Form1.gridDimensionX; i++)
+                {
+                    if (i < Form1.gridDimensionX && Line(true, i, j)) lines.Add(Tuple.Create(true, i, j));
+                    if (j < Form1.gridDimensionY && Line(false, i, j)) lines.Add(Tuple.Create(false, i, j));
+                }
+            }
+            return lines;
+        }
+
         public bool Highlighted(int col, int row)
         {
             return Pixel(col * CellSize + 12, row * CellSize + 12).ToArgb() == Color.Yellow.ToArgb();
         }
 
-        public int LineCount()
-        {
-            int n = 0;
-            for (int j = 0; j <= Form1.gridDimensionY; j++)
-            {
-                for (int i = 0; i <= Form1.gridDimensionX; i++)
-                {
-                    n += (i < Form1.gridDimensionX && Line(true, i, j) ? 1 : 0) + (j < Form1.gridDimensionY && Line(false, i, j) ? 1 : 0);
-                }
-            }
-            return n;
-        }
+        public int LineCount() => Lines().Count;
 
         /// <summary>The shown lines are one closed loop and every clue counts its sides.</summary>
         public void AssertSolved()
