@@ -194,6 +194,11 @@ namespace LoopPuzzle
             {
                 button[i].Location = new Point(button[i - 1].Right + (int)dWidth1, (int)top);
             }
+            // フォームの AutoSize の代わりに、下段のボタンとステータスバーが収まるまで広げる
+            if (button[3].Bottom + statusStrip1.Height > ClientSize.Height)
+            {
+                ClientSize = new Size(ClientSize.Width, button[3].Bottom + statusStrip1.Height);
+            }
         }
 
         /// <summary>
@@ -320,8 +325,6 @@ namespace LoopPuzzle
                     gr.FillEllipse(new SolidBrush(Color.Navy), (int)po.X + i * cellSize, (int)po.Y + j * cellSize, 10, 10);
                 }
             }
-
-            gr.Dispose();
         }
 
         //表全体を描く
@@ -1076,13 +1079,11 @@ namespace LoopPuzzle
             dlg.PageSettings.PaperSize = paperSize;
             dlg.PageSettings.Landscape = landScape;
 
-            // Margins are kept in hundredths of an inch. This converts them to what the dialog
-            // expects in metric regions: tenths of a mm rounded to whole mm, for example 100 ->
-            // 25.4 -> 25 -> 250.
-            dlg.PageSettings.Margins.Left = (int)Math.Round(leftMargin * 0.254) * 10;
-            dlg.PageSettings.Margins.Right = (int)Math.Round(rightMargin * 0.254) * 10;
-            dlg.PageSettings.Margins.Top = (int)Math.Round(topMargin * 0.254) * 10;
-            dlg.PageSettings.Margins.Bottom = (int)Math.Round(bottomMargin * 0.254) * 10;
+            // Margins are kept in hundredths of an inch, the unit the dialog takes and returns.
+            dlg.PageSettings.Margins.Left = leftMargin;
+            dlg.PageSettings.Margins.Right = rightMargin;
+            dlg.PageSettings.Margins.Top = topMargin;
+            dlg.PageSettings.Margins.Bottom = bottomMargin;
 
             if (dlg.ShowDialog() == DialogResult.OK)
             {
@@ -1103,12 +1104,10 @@ namespace LoopPuzzle
             //flags: 0: print preview, 1: print
 
             PrintDocument pd = new PrintDocument();
-            // Dividing by 2.54 converts stored values that the dialog returned in tenths of a mm
-            // back to hundredths of an inch, for example 254 -> 100.
-            pd.DefaultPageSettings.Margins.Left = (int)(leftMargin / 2.54);
-            pd.DefaultPageSettings.Margins.Right = (int)(rightMargin / 2.54);
-            pd.DefaultPageSettings.Margins.Top = (int)(topMargin / 2.54);
-            pd.DefaultPageSettings.Margins.Bottom = (int)(bottomMargin / 2.54);
+            pd.DefaultPageSettings.Margins.Left = leftMargin;
+            pd.DefaultPageSettings.Margins.Right = rightMargin;
+            pd.DefaultPageSettings.Margins.Top = topMargin;
+            pd.DefaultPageSettings.Margins.Bottom = bottomMargin;
 
             pd.DefaultPageSettings.PaperSize = paperSize;
             pd.DefaultPageSettings.Landscape = landScape;
@@ -1143,6 +1142,12 @@ namespace LoopPuzzle
             PointF po = new PointF(leftMargin * (72f / 100), topMargin * (72f / 100));
 
             gr = e.Graphics;
+            // libgdiplus draws text on the printer in points whatever the PageUnit, so the lines
+            // and dots are drawn in points there too (the preview keeps the default unit).
+            if (!((PrintDocument)sender).PrintController.IsPreview)
+            {
+                gr.PageUnit = GraphicsUnit.Point;
+            }
 
             for (int j = 0; j < gridDimensionY + 1; j++)
             {
@@ -1161,7 +1166,6 @@ namespace LoopPuzzle
                 }
             }
 
-            // DrawCanvas disposes e.Graphics, so nothing may be drawn after this call.
             DrawCanvas(gr, po);
 
             e.HasMorePages = false;

@@ -353,10 +353,44 @@ namespace LoopPuzzle
 
         private void toolStripButton8_Click(object sender, EventArgs e) { }
         private void toolStripButton9_Click(object sender, EventArgs e) { }
-        private void 読込ToolStripMenuItem_Click(object sender, EventArgs e) { }
-        private void 保存ToolStripMenuItem_Click(object sender, EventArgs e) { }
-        private void ページ設定ToolStripMenuItem_Click(object sender, EventArgs e) { }
-        private void プレビューToolStripMenuItem_Click(object sender, EventArgs e) { }
-        private void 印刷ToolStripMenuItem_Click(object sender, EventArgs e) { }
+        /// <summary>
+        /// データ読込
+        /// </summary>
+        private void 読込ToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            ImportData();
+        }
+
+        /// <summary>
+        /// データ保存
+        /// </summary>
+        private void 保存ToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            ExportData();
+        }
+
+        /// <summary>
+        /// ページ設定
+        /// </summary>
+        private void ページ設定ToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            OnSetPage();
+        }
+
+        /// <summary>
+        /// 印刷プレビュー
+        /// </summary>
+        private void プレビューToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            OnPrint(0);
+        }
+
+        /// <summary>
+        /// 印刷
+        /// </summary>
+        private void 印刷ToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            OnPrint(1);
+        }
     }
 }

@@ -21,7 +21,8 @@ namespace LoopPuzzle.Tests
         /// <summary>Captions of the dialogs answered so far.</summary>
         public readonly List<string> Dialogs = new List<string>();
         private readonly System.Windows.Forms.Timer answerTimer = new System.Windows.Forms.Timer();
-        private Action<Form> answer;
+        private readonly Queue<Action<Form>> answers = new Queue<Action<Form>>();
+        private readonly HashSet<Form> answered = new HashSet<Form>();
 
         public Driver(int x = 10, int y = 10)
         {
@@ -35,16 +36,30 @@ namespace LoopPuzzle.Tests
             answerTimer.Interval = 100;
             answerTimer.Tick += (s, e) =>
             {
-                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != Form && f.Visible && f.Modal);
-                if (dialog != null && answer != null)
+                // The newest modal dialog not answered yet gets the next answer.
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f != Form && f.Visible && f.Modal && !answered.Contains(f));
+                if (dialog != null && answers.Count > 0)
                 {
-                    Action<Form> a = answer;
-                    answer = null;
-                    answerTimer.Stop();
+                    answered.Add(dialog);
                     Dialogs.Add(dialog.Text);
-                    a(dialog);
+                    // Run outside the tick, so that a dialog the answer opens gets its answer too.
+                    Action<Form> act = answers.Dequeue();
+                    dialog.BeginInvoke((Action)(() =>
+                    {
+                        try
+                        {
+                            act(dialog);
+                        }
+                        catch (Exception ex)
+                        {
+                            // A failed answer must not leave the test waiting on an open dialog.
+                            Dialogs.Add(ex.Message);
+                            dialog.Close();
+                        }
+                    }));
                 }
             };
+            answerTimer.Start();
         }
 
         public static void Pump(int ms = 50)
@@ -114,14 +129,23 @@ namespace LoopPuzzle.Tests
         /// <summary>The next modal dialog is handed to <paramref name="act"/>.</summary>
         public void OnDialog(Action<Form> act)
         {
-            answer = act;
-            answerTimer.Start();
+            answers.Enqueue(act);
         }
 
         /// <summary>The next modal dialog is answered with the button that has this text.</summary>
         public void Answer(string text)
         {
             OnDialog(d => d.Controls.OfType<Button>().First(b => b.Text == text).PerformClick());
+        }
+
+        /// <summary>The next file dialog (Mono's own form) gets this file name and is confirmed.</summary>
+        public void ChooseFile(string path)
+        {
+            OnDialog(d =>
+            {
+                d.Controls.OfType<ComboBox>().Where(c => c.GetType() == typeof(ComboBox)).OrderBy(c => c.Top).First().Text = path;
+                d.Controls.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+            });
         }
 
         public int[] Clues()
@@ -219,6 +243,7 @@ namespace LoopPuzzle.Tests
         public void Dispose()
         {
             // Unsaved data is discarded so the window closes without waiting for a person.
+            answers.Clear();
             Answer("No");
             Form.Close();
             Pump();
