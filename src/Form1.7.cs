@@ -351,8 +351,52 @@ namespace LoopPuzzle
             }
         }
 
-        private void toolStripButton8_Click(object sender, EventArgs e) { }
-        private void toolStripButton9_Click(object sender, EventArgs e) { }
+        /// <summary>
+        /// オプション設定
+        /// </summary>
+        private void toolStripButton8_Click(object sender, EventArgs e)
+        {
+            OptionForm dlg = new OptionForm(gridDimensionX, gridDimensionY, hintCount, solveType != 1);
+            if (dlg.ShowDialog(this) == DialogResult.OK)
+            {
+                hintCount = dlg.HintCount;
+                solveType = dlg.StepAnswer ? 0 : 1;
+                if (dlg.GridX != gridDimensionX || dlg.GridY != gridDimensionY)
+                {
+                    placeMode = -1;
+                    ResizeGridDimension(2, dlg.GridX, dlg.GridY);
+                }
+            }
+            dlg.Dispose();
+        }
+
+        /// <summary>
+        /// ヘルプ
+        /// </summary>
+        private void toolStripButton9_Click(object sender, EventArgs e)
+        {
+            string help = "【遊び方】\n" +
+                "点と点の間に線を引いて、1つの輪(ループ)を作ります。\n" +
+                "数字は、そのマスの4辺のうち線を引く辺の数です。線は交差も枝分かれもしません。\n" +
+                "点と点の間をクリックすると線を引き、もう一度クリックすると消します。\n" +
+                "輪が完成すると時計が止まり、輪の内側に色が付きます。\n\n" +
+                "【ボタン】\n" +
+                "自動出題: 新しいパズルを作ります。\n" +
+                "入力出題: マスをクリックして数字(0～3)を入力し、「出題完了」で出題します。\n" +
+                "パターン出題: マスをクリックして内側を塗り、「出題完了」でその形の輪のパズルを作ります。\n" +
+                "次解答: 解答を10手ずつ表示します。\n" +
+                "全解答: 解答をすべて表示します。\n" +
+                "解答クリア: 表示した解答を消します。\n" +
+                "B / 0～3: 入力出題で、選んだマスの数字を消す／入力します。\n\n" +
+                "【ツールバー】\n" +
+                "データ読込／データ保存: パズルをファイルから読み込む／ファイルに保存します。\n" +
+                "ページ設定／印刷プレビュー／印刷: 盤面を印刷します。\n" +
+                "元に戻る／やり直し: 引いた線や表示した解答を1手戻す／進めます。\n" +
+                "中止: 出題や解答の処理を中止します。\n" +
+                "オプション設定: 盤面の大きさ、ヒントの数、次解答を使うかを設定します。\n" +
+                "終了: プログラムを終了します。";
+            CustomMessageBox.Show(this, help, "ヘルプ", MessageBoxButtons.OK, MessageBoxIcon.Information);
+        }
         /// <summary>
         /// データ読込
         /// </summary>
