@@ -397,6 +397,7 @@ namespace LoopPuzzle
                 "終了: プログラムを終了します。";
             CustomMessageBox.Show(this, help, "ヘルプ", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
+
         /// <summary>
         /// データ読込
         /// </summary>

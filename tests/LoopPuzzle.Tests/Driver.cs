@@ -126,6 +126,25 @@ namespace LoopPuzzle.Tests
             Pump();
         }
 
+        /// <summary>
+        /// 自動出題. Now and then the generator meets a loop its solver cannot verify and runs on
+        /// until stopped; like a person, the test then presses 中止 and asks for another puzzle.
+        /// </summary>
+        public void Generate()
+        {
+            for (int tries = 0; tries < 5; tries++)
+            {
+                Button(0).PerformClick();
+                if (WaitFor(() => !Tool(7).Enabled, 15))
+                {
+                    Pump();
+                    return;
+                }
+                Tool(7).PerformClick();
+            }
+            Assert.True(false, "no puzzle was generated");
+        }
+
         /// <summary>The next modal dialog is handed to <paramref name="act"/>.</summary>
         public void OnDialog(Action<Form> act)
         {

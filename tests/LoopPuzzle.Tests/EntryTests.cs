@@ -12,7 +12,7 @@ namespace LoopPuzzle.Tests
         {
             using (var d = new Driver(5, 5))
             {
-                d.Run(0);
+                d.Generate();
                 int[] clues = d.Clues();
 
                 d.Answer("No");
@@ -57,7 +57,7 @@ namespace LoopPuzzle.Tests
         {
             using (var d = new Driver(5, 5))
             {
-                d.Run(0);
+                d.Generate();
                 int[] clues = d.Clues();
                 d.Answer("Yes");
                 d.Button(1).PerformClick();

@@ -28,7 +28,7 @@ namespace LoopPuzzle.Tests
         /// <summary>Generates a puzzle and saves it with データ保存; returns its clues.</summary>
         private static int[] GenerateAndSave(Driver d, string file)
         {
-            d.Run(0);
+            d.Generate();
             d.ChooseFile(file);
             d.Answer("OK");
             d.Tool(1).PerformClick();
@@ -72,7 +72,7 @@ namespace LoopPuzzle.Tests
             string file = Path.Combine(dir, "q.dat");
             using (var d = new Driver(5, 5))
             {
-                d.Run(0);
+                d.Generate();
                 d.Answer("Yes");
                 d.ChooseFile(file);
                 d.Answer("OK");
@@ -137,7 +137,7 @@ namespace LoopPuzzle.Tests
             Write(noHeader, "Dat1:1,2,3", true);
             using (var d = new Driver(5, 5))
             {
-                d.Run(0);
+                d.Generate();
                 int[] clues = d.Clues();
                 foreach (string file in new[] { plain, noHeader })
                 {
@@ -158,7 +158,7 @@ namespace LoopPuzzle.Tests
         {
             using (var d = new Driver(5, 5))
             {
-                d.Run(0);
+                d.Generate();
                 string shown = null;
                 d.OnDialog(f =>
                 {
@@ -190,7 +190,7 @@ namespace LoopPuzzle.Tests
         {
             using (var d = new Driver(5, 5))
             {
-                d.Run(0);
+                d.Generate();
                 d.Run(4);
                 Bitmap pageImage = null;
                 d.OnDialog(f =>
@@ -226,7 +226,7 @@ namespace LoopPuzzle.Tests
             DateTime start = DateTime.Now.AddSeconds(-1);
             using (var d = new Driver(5, 5))
             {
-                d.Run(0);
+                d.Generate();
                 d.Answer("OK");
                 d.Tool(4).PerformClick();
                 Assert.Equal(new[] { "Print" }, d.Dialogs.Where(t => t != "Printing"));

@@ -30,7 +30,7 @@ namespace LoopPuzzle.Tests
         {
             using (var d = new Driver(5, 5))
             {
-                d.Run(0);
+                d.Generate();
                 Assert.Equal(3, Form1.placeMode);
                 int[] clues = d.Clues();
                 Assert.Contains(clues, c => c >= 0);
@@ -50,12 +50,16 @@ namespace LoopPuzzle.Tests
         {
             using (var d = new Driver(5, 5))
             {
-                d.Run(0);
+                d.Generate();
                 d.Run(4);
                 d.AssertSolved();
                 Assert.Contains(Enumerable.Range(0, 25), i => d.Highlighted(i % 5, i / 5));
                 Assert.StartsWith("所要時間", d.Status(2));
                 Assert.True(d.Button(5).Enabled);
+                // The shown answer is not drawn over.
+                int lines = d.LineCount();
+                d.Draw(true, 0, 0);
+                Assert.Equal(lines, d.LineCount());
             }
         }
 
@@ -64,7 +68,7 @@ namespace LoopPuzzle.Tests
         {
             using (var d = new Driver(6, 6))
             {
-                d.Run(0);
+                d.Generate();
                 d.Run(3);
                 Assert.Equal(10, d.LineCount());
                 d.Run(3);
@@ -77,7 +81,7 @@ namespace LoopPuzzle.Tests
         {
             using (var d = new Driver(5, 5))
             {
-                d.Run(0);
+                d.Generate();
                 int[] clues = d.Clues();
                 d.Run(4);
                 d.Button(5).PerformClick();
@@ -108,7 +112,7 @@ namespace LoopPuzzle.Tests
         {
             using (var d = new Driver(5, 5))
             {
-                d.Run(0);
+                d.Generate();
                 d.Answer("Cancel");
                 d.Tool(10).PerformClick();
                 Assert.Equal(new[] { "確認" }, d.Dialogs);

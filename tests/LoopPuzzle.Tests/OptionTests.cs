@@ -32,7 +32,7 @@ namespace LoopPuzzle.Tests
                 Assert.Equal(30, Form1.textBox.Length);
                 Assert.Equal(d.CellSize * 6 + 10, d.Canvas.Height);
                 Assert.True(d.Button(3).Bottom <= d.Form.Controls["statusStrip1"].Top);
-                d.Run(0);
+                d.Generate();
                 Assert.Equal(3, Form1.placeMode);
                 Assert.Equal(30, d.Clues().Length);
             }
@@ -44,11 +44,11 @@ namespace LoopPuzzle.Tests
             using (var d = new Driver(6, 6))
             {
                 SetOptions(d, null, null, 30, null);
-                d.Run(0);
+                d.Generate();
                 int many = d.Clues().Count(c => c >= 0);
                 SetOptions(d, null, null, 20, null);
                 d.Answer("OK");
-                d.Run(0);
+                d.Generate();
                 int few = d.Clues().Count(c => c >= 0);
                 Assert.InRange(many, 29, 30);
                 Assert.InRange(few, 19, 20);
@@ -61,14 +61,14 @@ namespace LoopPuzzle.Tests
             using (var d = new Driver(5, 5))
             {
                 SetOptions(d, null, null, null, false);
-                d.Run(0);
+                d.Generate();
                 Assert.False(d.Button(3).Enabled);
                 d.Run(4);
                 d.AssertSolved();
 
                 SetOptions(d, null, null, null, true);
                 d.Answer("OK");
-                d.Run(0);
+                d.Generate();
                 Assert.True(d.Button(3).Enabled);
             }
         }

@@ -11,7 +11,7 @@ namespace LoopPuzzle.Tests
         {
             using (var d = new Driver(5, 5))
             {
-                d.Run(0);
+                d.Generate();
                 Assert.False(d.Tool(5).Enabled || d.Tool(6).Enabled);
                 d.Draw(true, 0, 0);
                 d.Draw(false, 0, 0);
@@ -42,7 +42,7 @@ namespace LoopPuzzle.Tests
         {
             using (var d = new Driver(5, 5))
             {
-                d.Run(0);
+                d.Generate();
                 d.Run(4);
                 var answer = d.Lines();
                 d.Button(5).PerformClick();
@@ -63,7 +63,7 @@ namespace LoopPuzzle.Tests
         {
             using (var d = new Driver(6, 6))
             {
-                d.Run(0);
+                d.Generate();
                 d.Run(4);
                 var answer = d.Lines();
                 d.Button(5).PerformClick();
@@ -86,7 +86,7 @@ namespace LoopPuzzle.Tests
         {
             using (var d = new Driver(6, 6))
             {
-                d.Run(0);
+                d.Generate();
                 d.Run(3);
                 Assert.Equal(10, d.LineCount());
                 Assert.True(d.Tool(5).Enabled);
