@@ -631,7 +631,7 @@ namespace LoopPuzzle
 								{
 									List<int[]> linkDatas2 = GetCandidateLink(j - 1, i + 1);
 									if (linkDatas2.Count == 2 && linkDatas2[0][0] == 0 && linkDatas2[0][1] == j - 1 && linkDatas2[0][2] == i &&
-										linkDatas2[0][0] == 1 && linkDatas2[0][1] == j - 1 && linkDatas2[0][2] == i + 1)
+										linkDatas2[1][0] == 1 && linkDatas2[1][1] == j - 1 && linkDatas2[1][2] == i + 1)
 									{	// Three lines intersect at a grid
 										if (GetLinkCount(j, i + 1) < 1 && GetLinkCount(j - 1, i) > 0)
 											indexH[k + gridDimensionX] = indexV[k] = 1;
@@ -650,7 +650,7 @@ namespace LoopPuzzle
 								{
 									List<int[]> linkDatas2 = GetCandidateLink(j - 1, i - 1);
 									if (linkDatas2.Count == 2 && linkDatas2[0][0] == 1 && linkDatas2[0][1] == j - 1 && linkDatas2[0][2] == i - 1 &&
-										linkDatas2[0][0] == 2 && linkDatas2[0][1] == j - 1 && linkDatas2[0][2] == i - 1)
+										linkDatas2[1][0] == 2 && linkDatas2[1][1] == j - 1 && linkDatas2[1][2] == i - 1)
 									{	// Three lines intersect at a grid
 										if (GetLinkCount(j, i - 1) < 1 && GetLinkCount(j - 1, i) > 0)
 											indexH[k - gridDimensionX - 2] = indexV[k - gridDimensionX - 1] = 1;
@@ -668,8 +668,8 @@ namespace LoopPuzzle
 								if (j < gridDimensionX - 1 && i > 0 && GetLinkCount(j + 1, i - 1) == 1)
 								{
 									List<int[]> linkDatas2 = GetCandidateLink(j + 1, i - 1);
-									if (linkDatas2.Count == 2 && linkDatas2[0][0] == 3 && linkDatas2[0][1] == j  && linkDatas2[0][2] == i - 1 && 
-										linkDatas2[0][0] == 2 && linkDatas2[0][1] == j + 1 && linkDatas2[0][2] == i - 1)
+									if (linkDatas2.Count == 2 && linkDatas2[0][0] == 2 && linkDatas2[0][1] == j + 1 && linkDatas2[0][2] == i - 1 && 
+										linkDatas2[1][0] == 3 && linkDatas2[1][1] == j  && linkDatas2[1][2] == i - 1)
 									{	// Three lines intersect at a grid
 										if (GetLinkCount(j, i - 1) < 1 && GetLinkCount(j + 1, i) > 0)
 											indexH[k - gridDimensionX - 1] = indexV[k - gridDimensionX - 1] = 1;

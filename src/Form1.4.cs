@@ -1448,7 +1448,7 @@ namespace LoopPuzzle
                                 else if (j > 0 && i < gridDimensionX - 1 && (indexV[start_point - gridDimensionX] == 1 && indexH[start_point + 1] == 0 || indexV[start_point - gridDimensionX] == 0 && indexH[start_point + 1] == 1)
                                     || (j == 0 && i < gridDimensionX - 1 && indexH[start_point + 1] == 1 || i == gridDimensionX - 1 && j > 0 && indexV[start_point - gridDimensionX] == 1))
                                     indexH[start_point + gridDimensionX + 1] = indexV[start_point] = 0;
-                                else if (j < gridDimensionY - 1 && i < gridDimensionX - 1 && (indexV[start_point + gridDimensionX + 2] == 1 && indexH[start_point + gridDimensionX + 2] == 0 || indexV[start_point + gridDimensionX + 2] == 0 && indexH[start_point + gridDimensionX] == 1)
+                                else if (j < gridDimensionY - 1 && i < gridDimensionX - 1 && (indexV[start_point + gridDimensionX + 2] == 1 && indexH[start_point + gridDimensionX + 2] == 0 || indexV[start_point + gridDimensionX + 2] == 0 && indexH[start_point + gridDimensionX + 2] == 1)
                                     || (j == gridDimensionY - 1 && i < gridDimensionX - 1 && indexH[start_point + gridDimensionX + 2] == 1 || j < gridDimensionY - 1 && i == gridDimensionX - 1 && indexV[start_point + gridDimensionX + 2] == 1))
                                     indexH[start_point] = indexV[start_point] = 0;
                                 else if (j < gridDimensionY - 1 && i > 0 && (indexV[start_point + gridDimensionX + 1] == 1 && indexH[start_point + gridDimensionX] == 0 || indexV[start_point + gridDimensionX + 1] == 0 && indexH[start_point + gridDimensionX] == 1)
@@ -1629,7 +1629,7 @@ namespace LoopPuzzle
                                         if (currentData[i - 1, j].Equals("0"))
                                             indexH[start_point + gridDimensionX + 1] = indexV[start_point + gridDimensionX + 1] = indexV[start_point + gridDimensionX + 2] = 1;
                                         else if (currentData[i, j + 1].Equals("0"))
-                                            indexH[start_point - 1] = indexV[start_point] = indexV[start_point + gridDimensionX] = 1;
+                                            indexH[start_point - 1] = indexV[start_point] = indexH[start_point + gridDimensionX] = 1;
                                     }
                                 }
                                 else if (j == gridDimensionY - 1)
@@ -1639,7 +1639,7 @@ namespace LoopPuzzle
                                         if (currentData[i + 1, j].Equals("0"))
                                             indexH[start_point] = indexV[start_point - gridDimensionX - 1] = indexV[start_point - gridDimensionX] = 1;
                                         else if (currentData[i, j - 1].Equals("0"))
-                                            indexH[start_point + 1] = indexV[start_point + 1] = indexV[start_point + gridDimensionX + 2] = 1;
+                                            indexH[start_point + 1] = indexV[start_point + 1] = indexH[start_point + gridDimensionX + 2] = 1;
                                     }
                                     else if (i == gridDimensionX - 1)
                                     {
@@ -1655,16 +1655,16 @@ namespace LoopPuzzle
                                     {
                                         if (i == gridDimensionX - 1 || i < gridDimensionX - 1 && indexH[start_point + 1] == 0)
                                         {
-                                            indexH[start_point + gridDimensionX + 1] = 1;
-                                            indexV[start_point + 1] = indexV[start_point + gridDimensionX + 1] = 0;
+                                            indexH[start_point + gridDimensionX + 1] = indexV[start_point + gridDimensionX + 1] = 1;
+                                            indexV[start_point + 1] = 0;
                                         }
                                     }
                                     if (i < gridDimensionX - 1 && currentData[i + 1, j].Equals("0"))
                                     {
                                         if (i == 0 || i > 0 && indexH[start_point - 1] == 0)
                                         {
-                                            indexH[start_point + gridDimensionX + 1] = 1;
-                                            indexV[start_point + 1] = indexV[start_point + gridDimensionX + 2] = 0;
+                                            indexH[start_point + gridDimensionX + 1] = indexV[start_point + gridDimensionX + 2] = 1;
+                                            indexV[start_point] = 0;
                                         }
                                     }
                                 }
@@ -1674,16 +1674,16 @@ namespace LoopPuzzle
                                     {
                                         if (i == gridDimensionX - 1 || i < gridDimensionX - 1 && indexH[start_point + gridDimensionX + 2] == 0)
                                         {
-                                            indexH[start_point] = 1;
-                                            indexV[start_point + 1] = indexV[start_point - gridDimensionX - 1] = 0;
+                                            indexH[start_point] = indexV[start_point - gridDimensionX - 1] = 1;
+                                            indexV[start_point + 1] = 0;
                                         }
                                     }
                                     if (i < gridDimensionX - 1 && currentData[i + 1, j].Equals("0"))
                                     {
                                         if (i == 0 || i > 0 && indexH[start_point + gridDimensionX] == 0)
                                         {
-                                            indexH[start_point] = 1;
-                                            indexV[start_point] = indexV[start_point - gridDimensionX] = 0;
+                                            indexH[start_point] = indexV[start_point - gridDimensionX] = 1;
+                                            indexV[start_point] = 0;
                                         }
                                     }
                                 }
@@ -1869,9 +1869,9 @@ namespace LoopPuzzle
                                 {
                                     if (currentData[i - 1, j + 1].Equals("1"))
                                     {
-                                        if (currentData[i, j + 2].Equals("0"))
+                                        if (currentData[i - 1, j + 2].Equals("0"))
                                             indexH[start_point + gridDimensionX + 1] = indexH[start_point + 2 * gridDimensionX + 2] = indexV[start_point + gridDimensionX + 1] = 1;
-                                        else if (currentData[i, j + 2].Equals("0"))
+                                        else if (currentData[i + 1, j].Equals("0"))
                                             indexH[start_point + gridDimensionX + 1] = indexV[start_point + gridDimensionX + 1] = indexV[start_point + gridDimensionX + 2] = 1;
                                     }
                                 }

@@ -39,12 +39,13 @@ namespace LoopPuzzle
         private Thread currentThread;
         
         /// <summary>
-        /// Checks the 5x5 block of grid points centred on point (j, i), clipped to the grid. It
-        /// returns true when some edge there still holds its orgindexH/orgindexV value and differs
-        /// from hindex/vindex. As a side effect it writes orgindexH/orgindexV back into
+        /// Checks the 5x5 block of grid points centred on point (j, i) (column, row), clipped to the
+        /// grid. It returns true when some edge there still holds its orgindexH/orgindexV value and
+        /// differs from hindex/vindex, and no edge there is 0 in hindex/vindex against the stored
+        /// answer. As a side effect it writes orgindexH/orgindexV back into
         /// indexH/indexV for every point it visits, so the current line state is changed.
         /// </summary>
-        private bool IsPuzzleSolved(int i, int j, int[] hindex, int[] vindex)
+        private bool IsPuzzleSolved(int j, int i, int[] hindex, int[] vindex)
         {
             bool solved = false;
 
@@ -79,13 +80,11 @@ namespace LoopPuzzle
                                 indexV[temp] = orgindexV[temp];
                             }
                             // An edge marked 0 in hindex/vindex that differs from the restored
-                            // value clears the result. The break only leaves the column loop, so
-                            // later rows can still set solved back to true.
+                            // value makes the result false.
                             if (((hindex[temp] == 0) && (indexH[temp] != hindex[temp])) ||
                                 ((vindex[temp] == 0) && (indexV[temp] != vindex[temp])))
                             {
-                                solved = false;
-                                break;
+                                return false;
                             }
                         }
                     }
@@ -1072,7 +1071,7 @@ namespace LoopPuzzle
                         else if ((GetLinkCount(col1, row0) < 2) && (loop < 3))
                         {
                             if ((GetLinkCount(col1, row0) == 1) || ((GetLinkCount(col1, row0) == 0) && 
-                                ((GetLinkCount(col1, row1) < 2) || ((col1 < 0) && (GetLinkCount(col1 - 1, row0) < 2)))))
+                                ((GetLinkCount(col1, row1) < 2) || ((col1 > 0) && (GetLinkCount(col1 - 1, row0) < 2)))))
                             {
                                 result = true;
                             }
