@@ -506,13 +506,6 @@ namespace LoopPuzzle
             }
             if (!exit)
             {
-                // Leaving solve (3) or pattern (2) mode is skipped. Any other mode returns to -1
-                // with the timer stopped.
-                if (placeMode != 3 && placeMode != 2)
-                {
-                    EnableTimer(false);
-                    placeMode = -1;
-                }
                 if (placeMode == 0 || placeMode == 2)
                 {
                     for (int i = 0; i < gridDimensionY; i++)
@@ -524,8 +517,15 @@ namespace LoopPuzzle
                     }
                     if (placeMode == 2)
                     {
-                        button[2].Text = "パターン出題";
+                        button[2].Text = "パターン出題(&P)";
                     }
+                }
+                // Leaving solve (3) or pattern (2) mode is skipped. Any other mode returns to -1
+                // with the timer stopped.
+                if (placeMode != 3 && placeMode != 2)
+                {
+                    EnableTimer(false);
+                    placeMode = -1;
                 }
 
                 int dr;
@@ -656,7 +656,7 @@ namespace LoopPuzzle
                 ms.Close();
 
                 string s = enc.GetString(buffer);
-                s.Trim();
+                s = s.Trim();
                 string[] lines = s.Split('\n');
 
                 string key = lines[0];

@@ -269,11 +269,11 @@ namespace LoopPuzzle
                     {
                         mod = 0;
                         indexList.Add(index);
-                        if (passKaiten)
+                        if (passKaiten && gridDimensionX * gridDimensionY - index - 1 != index)
                         {
                             // The mirror index is X*Y-1-index; for example, index 23 on a 10×10
-                            // grid pairs with 76. For a self-mirrored centre cell the same index
-                            // is added twice, which pushes the count forward by one.
+                            // grid pairs with 76. The centre cell of an odd-sized grid is its own
+                            // mirror and is counted once.
                             indexList.Add(gridDimensionX * gridDimensionY - index - 1);
                         }
                         // Removal stops once at least hintCount cells remain, so roughly hintCount
@@ -285,11 +285,11 @@ namespace LoopPuzzle
                     }
                     else
                     {
-                        currentData[col, row] = wkdata;
                         if (passKaiten)
                         {
                             currentData[gridDimensionX - col - 1, gridDimensionY - row - 1] = temp;
                         }
+                        currentData[col, row] = wkdata;
                         mod++;
                         // After more than 2·X·Y failed removals in a row, all clues are restored
                         // and removal starts again without the symmetry constraint.
@@ -775,9 +775,7 @@ namespace LoopPuzzle
                         // 東辺
                         if (!isInside[gridDimensionX - 1, row])
                         {
-                            // orgCol is set to 0 here even though the start cell is in the last
-                            // column. This changes how BreakRoute judges reaching the east edge.
-                            orgCol = 0;
+                            orgCol = gridDimensionX - 1;
                             orgRow = row;
                             routeData.Clear();
                             if (BreakRoute(gridDimensionX - 1, row, 1))
@@ -795,7 +793,7 @@ namespace LoopPuzzle
                             if (!isInside[col, gridDimensionY - 1])
                             {
                                 orgCol = col;
-                                orgRow = 0;
+                                orgRow = gridDimensionY - 1;
                                 routeData.Clear();
                                 if (BreakRoute(col, gridDimensionY - 1, 3))
                                 {
@@ -922,7 +920,7 @@ namespace LoopPuzzle
                         currentData[col, row] = tempData[col, row] = string.Empty;
                     }
                 }
-                button[2].Text = "パターン出題";
+                button[2].Text = "パターン出題(&P)";
                 EnableTimer(false);
                 // メッセージをステータスバーに出力
                 SetStatusLabel(1, "出題パターンが不適切です。");
@@ -1079,7 +1077,7 @@ namespace LoopPuzzle
                     {
                         isIsolated = true;
                     }
-                    else if (indexV[orgCol + orgRow * (gridDimensionX + 1)] != 1)
+                    else if (indexV[orgCol + orgRow * (gridDimensionX + 1) + 1] != 1)
                     {
                         isIsolated = true;
                     }

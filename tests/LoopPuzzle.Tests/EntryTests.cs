@@ -112,6 +112,28 @@ namespace LoopPuzzle.Tests
         }
 
         [Fact]
+        public void StoppingAPatternGivesTheButtonItsLabelBack()
+        {
+            using (var d = new Driver(6, 6))
+            {
+                string label = d.Button(2).Text;
+                int width = d.Button(2).Width;
+                d.Button(2).PerformClick();
+                foreach (int cell in new[] { 14, 15, 20, 21 })
+                {
+                    Driver.Click(Form1.textBox[cell]);
+                }
+                // Few clues to leave keep the worker busy until it is stopped.
+                Board.Set(d.Form, "hintCount", 1);
+                d.Button(2).PerformClick();
+                Assert.True(d.Tool(7).Enabled);
+                d.Tool(7).PerformClick();
+                Assert.Equal(label, d.Button(2).Text);
+                Assert.Equal(width, d.Button(2).Width);
+            }
+        }
+
+        [Fact]
         public void ShadedBlockBecomesTheLoopAndALoneCellIsRejected()
         {
             using (var d = new Driver(6, 6))
@@ -138,6 +160,7 @@ namespace LoopPuzzle.Tests
                 d.Run(2);
                 Assert.Equal("出題パターンが不適切です。", d.Status(1));
                 Assert.NotEqual(3, Form1.placeMode);
+                Assert.Equal("パターン出題(&P)", d.Button(2).Text);
             }
         }
     }

@@ -129,6 +129,21 @@ namespace LoopPuzzle.Tests
         }
 
         [Fact]
+        public void LoadingAFileWithWindowsLineEndsKeepsTheLastClue()
+        {
+            string file = Path.Combine(dir, "crlf.dat");
+            Write(file, "#SlitherLink Data(5x5)#\r\nDat1:,,,,,,3,,,,,,,,,,,,,,,,,,3\r\n", true);
+            using (var d = new Driver(5, 5))
+            {
+                d.ChooseFile(file);
+                d.Tool(0).PerformClick();
+                Assert.True(Driver.WaitFor(() => !d.Tool(7).Enabled));
+                Assert.Equal("3", Form1.textBox[24].Text);
+                Assert.Equal("3", Board.Get<string[,]>(d.Form, "currentData")[4, 4]);
+            }
+        }
+
+        [Fact]
         public void LoadingAFileThatIsNotAPuzzleShowsAnErrorAndKeepsTheBoard()
         {
             string plain = Path.Combine(dir, "plain.dat");

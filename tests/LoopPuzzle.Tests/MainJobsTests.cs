@@ -96,7 +96,11 @@ namespace LoopPuzzle.Tests
         {
             using (var d = new Driver())
             {
+                // Few clues to leave keep the worker busy until it is stopped.
+                Board.Set(d.Form, "hintCount", 1);
                 d.Button(0).PerformClick();
+                string[,] data = Board.Get<string[,]>(d.Form, "currentData");
+                Assert.True(Driver.WaitFor(() => data.Cast<string>().Any(c => c != string.Empty)));
                 Assert.True(d.Tool(7).Enabled);
                 d.Tool(7).PerformClick();
                 Assert.Equal("スレッドを中止しました。", d.Status(1));
@@ -104,6 +108,13 @@ namespace LoopPuzzle.Tests
                 Assert.Equal(-1, Form1.placeMode);
                 Assert.True(d.Button(0).Enabled && d.Button(1).Enabled && d.Button(2).Enabled);
                 Assert.False(d.Tool(7).Enabled);
+
+                // The half-built clues went with the stop, so 入力出題 starts on an empty board
+                // without asking whether to use them.
+                d.Answer("Cancel");
+                d.Button(1).PerformClick();
+                Assert.Empty(d.Dialogs);
+                Assert.Equal(1, Form1.placeMode);
             }
         }
 
