@@ -41,8 +41,8 @@ namespace LoopPuzzle
         /// <summary>
         /// Checks the 5x5 block of grid points centred on point (j, i) (column, row), clipped to the
         /// grid. It returns true when some edge there still holds its orgindexH/orgindexV value and
-        /// differs from hindex/vindex, and no edge there is 0 in hindex/vindex against the stored
-        /// answer. As a side effect it writes orgindexH/orgindexV back into
+        /// differs from hindex/vindex, and no edge there is ruled out (0) in hindex/vindex while
+        /// the stored answer differs. As a side effect it writes orgindexH/orgindexV back into
         /// indexH/indexV for every point it visits, so the current line state is changed.
         /// </summary>
         private bool IsPuzzleSolved(int j, int i, int[] hindex, int[] vindex)
