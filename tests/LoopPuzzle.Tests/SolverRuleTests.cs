@@ -137,24 +137,18 @@ namespace LoopPuzzle.Tests
             using (var b = new Board("......", "......", "......"))
             {
                 int[] answerH = b.Get<int[]>("orgindexH");
-                int[] before = new int[b.H.Length];
-                for (int i = 0; i < before.Length; i++)
-                {
-                    before[i] = -1;
-                }
-                int[] beforeV = (int[])before.Clone();
+                // The board before the step: every edge open.
+                int[] before = (int[])b.H.Clone();
+                int[] beforeV = (int[])b.V.Clone();
                 answerH[P(5, 1)] = b.H[P(5, 1)] = 1;
                 Assert.True((bool)b.Call("IsPuzzleSolved", 5, 1, before, beforeV));
             }
             using (var b = new Board(".....", ".....", ".....", ".....", "....."))
             {
                 int[] answerH = b.Get<int[]>("orgindexH");
-                int[] before = new int[b.H.Length];
-                for (int i = 0; i < before.Length; i++)
-                {
-                    before[i] = -1;
-                }
-                int[] beforeV = (int[])before.Clone();
+                // The board before the step: every edge open.
+                int[] before = (int[])b.H.Clone();
+                int[] beforeV = (int[])b.V.Clone();
                 answerH[P(0, 0)] = 1;
                 before[P(0, 0)] = 0;
                 answerH[P(0, 4)] = b.H[P(0, 4)] = 1;
