@@ -314,7 +314,10 @@ namespace LoopPuzzle
             {
                 lineV[record[0], record[1]] = on;
             }
+            // 元に戻る／やり直しも線を引くのと同じに描く (次解答の表示の終わりとして時計を止めない)
+            mouseDwn = true;
             ShowRecords();
+            mouseDwn = false;
         }
 
         /// <summary>

@@ -26,12 +26,17 @@ namespace LoopPuzzle.Tests
                 d.Tool(6).PerformClick();
                 Assert.Equal(2, d.LineCount());
                 Assert.True(d.Line(false, 0, 0));
+                // Redone up to the newest line: the game goes on.
+                d.Tool(6).PerformClick();
+                Assert.Equal(3, d.LineCount());
+                Assert.StartsWith("00:", d.Status(2));
+                Assert.True(d.Button(4).Enabled);
 
                 // The same edge twice: the line goes again. A click inside a cell changes nothing.
                 d.Draw(true, 3, 3);
                 d.Draw(true, 3, 3);
                 Driver.Click(d.Canvas, 2 * d.CellSize + 6 + d.CellSize / 2, 2 * d.CellSize + 6 + d.CellSize / 2);
-                Assert.Equal(2, d.LineCount());
+                Assert.Equal(3, d.LineCount());
                 Assert.False(d.Tool(6).Enabled);
                 Assert.StartsWith("00:", d.Status(2));
             }
