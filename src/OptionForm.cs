@@ -17,6 +17,7 @@ namespace LoopPuzzle
             // 読み込んだファイルの大きさが範囲外のときは範囲内に収める
             numericUpDownX.Value = Math.Max(numericUpDownX.Minimum, Math.Min(numericUpDownX.Maximum, x));
             numericUpDownY.Value = Math.Max(numericUpDownY.Minimum, Math.Min(numericUpDownY.Maximum, y));
+            numericUpDownXY_ValueChanged(this, EventArgs.Empty);
             numericUpDownHint.Value = Math.Min(hint, numericUpDownHint.Maximum);
             checkBoxStep.Checked = step;
         }

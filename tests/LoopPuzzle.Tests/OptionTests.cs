@@ -8,11 +8,16 @@ namespace LoopPuzzle.Tests
     /// <summary>オプション設定 and ヘルプ.</summary>
     public class OptionTests
     {
-        /// <summary>Answers the options dialog with these values; null keeps a value.</summary>
-        private static void SetOptions(Driver d, int? x, int? y, int? hint, bool? step, string button = "OK")
+        /// <summary>
+        /// Answers the options dialog with these values; null keeps a value. Returns the hint
+        /// maximum the dialog showed when it opened.
+        /// </summary>
+        private static decimal SetOptions(Driver d, int? x, int? y, int? hint, bool? step, string button = "OK")
         {
+            decimal hintMaximum = 0;
             d.OnDialog(f =>
             {
+                hintMaximum = ((NumericUpDown)f.Controls["numericUpDownHint"]).Maximum;
                 if (x.HasValue) ((NumericUpDown)f.Controls["numericUpDownX"]).Value = x.Value;
                 if (y.HasValue) ((NumericUpDown)f.Controls["numericUpDownY"]).Value = y.Value;
                 if (hint.HasValue) ((NumericUpDown)f.Controls["numericUpDownHint"]).Value = hint.Value;
@@ -20,6 +25,7 @@ namespace LoopPuzzle.Tests
                 f.Controls.OfType<Button>().First(b => b.Text == button).PerformClick();
             });
             d.Tool(8).PerformClick();
+            return hintMaximum;
         }
 
         [Fact]
@@ -60,7 +66,7 @@ namespace LoopPuzzle.Tests
         {
             using (var d = new Driver(5, 5))
             {
-                SetOptions(d, null, null, null, false);
+                Assert.Equal(25, SetOptions(d, null, null, null, false));
                 d.Generate();
                 Assert.False(d.Button(3).Enabled);
                 d.Run(4);
