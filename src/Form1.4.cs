@@ -789,8 +789,6 @@ namespace LoopPuzzle
                                     else if (currentData[i + 1, j].Equals("1") || currentData[i, j + 1].Equals("1") || 
                                         (indexH[start_point + gridDimensionX + 2] == 1 && indexV[start_point + gridDimensionX + 2] == 1))
                                         indexH[start_point] = indexV[start_point] = indexH[start_point + 1] = indexV[start_point + gridDimensionX + 1] = 1;
-                                    else if (currentData[i + 1, j].Equals("2") && indexH[start_point + 1] == 1 || currentData[i, j + 1].Equals("2") && indexV[start_point + gridDimensionX + 1] == 1)
-                                        indexH[start_point + gridDimensionX + 1] = indexV[start_point + 1] = 1;
                                 }
                                 else if (i == 0 && j == gridDimensionY - 1)
                                 {
@@ -804,8 +802,6 @@ namespace LoopPuzzle
                                     else if (currentData[i + 1, j].Equals("1") || currentData[i, j - 1].Equals("1") ||
                                         (indexH[start_point + 1] == 1 && indexV[start_point - gridDimensionX] == 1))
                                         indexH[start_point + gridDimensionX + 1] = indexH[start_point + gridDimensionX + 2] = indexV[start_point - gridDimensionX - 1] = indexV[start_point] = 1;
-                                    else if (currentData[i + 1, j].Equals("2") && indexH[start_point + gridDimensionX + 2] == 1 || currentData[i, j - 1].Equals("2") && indexV[start_point - gridDimensionX - 1] == 1)
-                                        indexH[start_point] = indexV[start_point + 1] = 1;
                                 }
                                 else if (j == gridDimensionY - 1 && i == gridDimensionX - 1)
                                 {
@@ -816,8 +812,6 @@ namespace LoopPuzzle
                                     else if (currentData[i - 1, j].Equals("1") || currentData[i, j - 1].Equals("1") ||
                                         (indexH[start_point - 1] == 1 && indexV[start_point - gridDimensionX - 1] == 1))
                                         indexH[start_point + gridDimensionX + 1] = indexH[start_point + gridDimensionX] = indexV[start_point + 1] =  indexV[start_point - gridDimensionX] = 1;
-                                    else if (currentData[i - 1, j].Equals("2") && indexH[start_point + gridDimensionX] == 1 || currentData[i, j - 1].Equals("2") && indexV[start_point - gridDimensionX] == 1)
-                                        indexH[start_point] = indexV[start_point] = 1;
                                 }
                                 else if (j == 0 && i == gridDimensionX - 1)
                                 {
@@ -828,8 +822,6 @@ namespace LoopPuzzle
                                     else if (currentData[i - 1, j].Equals("1") || currentData[i, j + 1].Equals("1") ||
                                         indexH[start_point + gridDimensionX] == 1 && indexV[start_point + gridDimensionX + 1] == 1)
                                         indexH[start_point] = indexH[start_point - 1] = indexV[start_point + gridDimensionX + 2] = indexV[start_point + 1] = 1;
-                                    else if (currentData[i - 1, j].Equals("2") && indexH[start_point - 1] == 1 || currentData[i, j + 1].Equals("2") && indexV[start_point + gridDimensionX + 2] == 1)
-                                        indexH[start_point + gridDimensionX + 1] = indexV[start_point] = 1;
                                 }
                                 // This is a 2 on the left or right border with a 0 above or below.
                                 // The vertex shared with the 0 on the border can only pair our

@@ -107,6 +107,20 @@ namespace LoopPuzzle.Tests
         }
 
         [Fact]
+        public void TwoInAGridCornerBesideATwoKeepsBothPairsOfEdgesOpen()
+        {
+            // The border edge of the 2 beside it is drawn whichever pair the corner 2 takes, so
+            // it forces neither its inner edges nor its border edges.
+            using (var b = new Board("22..", "....", "....", "...."))
+            {
+                b.H[P(1, 0)] = 1;
+                Pass(b);
+                Assert.NotEqual(1, b.V[P(1, 0)]);
+                Assert.NotEqual(1, b.H[P(0, 1)]);
+            }
+        }
+
+        [Fact]
         public void AnLShapeBetweenTwoLooseEndsOnTheOtherDiagonalIsDrawn()
         {
             // Loose ends at (2,1) (from above) and (1,2) (from below) can each go on only into
