@@ -487,7 +487,6 @@ namespace LoopPuzzle
 
             if (exit)
             {
-                timer1.Dispose();
                 if (!saveData)
                 {
                     int dg = ConfirmSaveData();
@@ -503,6 +502,7 @@ namespace LoopPuzzle
                         return false;
                     }
                 }
+                timer1.Dispose();
             }
             if (!exit)
             {

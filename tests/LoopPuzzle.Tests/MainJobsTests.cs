@@ -128,6 +128,9 @@ namespace LoopPuzzle.Tests
                 d.Tool(10).PerformClick();
                 Assert.Equal(new[] { "確認" }, d.Dialogs);
                 Assert.True(d.Form.Visible);
+                // The clock goes on counting the same puzzle.
+                string time = d.Status(2);
+                Assert.True(Driver.WaitFor(() => d.Status(2) != time, 3));
 
                 d.Answer("No");
                 d.Tool(10).PerformClick();
