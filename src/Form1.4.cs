@@ -2098,8 +2098,8 @@ namespace LoopPuzzle
                     // two bools gives the same result as &&.
                     if (placeMode == 3 && isNext & correct) break;
                 }
-                // A quit request skips both passes that follow.
-                if (quitProcess) return;
+                // A quit request, or a step already found, skips both passes that follow.
+                if (quitProcess || placeMode == 3 && isNext && correct) return;
                 // When placeMode is 3, this pass looks at every cell with no hint in tempData that
                 // has three edges drawn. When the neighbours across the edges that change also
                 // have no hint, the three-edge detour is replaced by the fourth edge, which joins

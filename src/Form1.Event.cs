@@ -253,7 +253,7 @@ namespace LoopPuzzle
                             }
                             if (lineV[x, y])
                                 indexV[index] = 1;
-                            else if (textBlockV[x, y])
+                            else
                             {
                                 if (textBlockV[x, y])
                                     indexV[index] = 0;

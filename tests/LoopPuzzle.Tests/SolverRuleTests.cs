@@ -171,6 +171,26 @@ namespace LoopPuzzle.Tests
         }
 
         [Fact]
+        public void AStepFoundInTheCellSweepEndsThePass()
+        {
+            // 次解答: the 0 in the first cell is the step. The loose end at (5,0), whose only way
+            // on is right, is left for a later pass.
+            using (var b = new Board("0.....", "......", "......", "......"))
+            {
+                int[] answerH = b.Get<int[]>("orgindexH");
+                int[] answerV = b.Get<int[]>("orgindexV");
+                answerH[P(0, 0)] = answerH[P(0, 1)] = answerV[P(0, 0)] = answerV[P(1, 0)] = 0;
+                answerH[P(4, 0)] = b.H[P(4, 0)] = 1;
+                answerV[P(5, 0)] = b.V[P(5, 0)] = 0;
+                answerH[P(5, 0)] = 1;
+                b.Set("isNext", true);
+                b.Call("SolvePuzzle");
+                Assert.Equal(0, b.H[P(0, 0)]);
+                Assert.Equal(-1, b.H[P(5, 0)]);
+            }
+        }
+
+        [Fact]
         public void ALineAlongTheBottomBorderIsACandidateWhileItsFarEndCanGoOn()
         {
             // From (2,4) to the left: the far end (1,4) cannot go up, as (1,3) already has two
