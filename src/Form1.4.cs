@@ -1449,7 +1449,7 @@ namespace LoopPuzzle
                                 // On the top border, lines arriving along the border at both top
                                 // vertices would turn down both sides if the top were empty, which
                                 // gives a 1 two edges. So the top is drawn.
-                                if (i > 0 && i < gridDimensionX)
+                                if (i > 0 && i < gridDimensionX - 1)
                                 {
                                     if (j == 0)
                                     {
@@ -1904,7 +1904,7 @@ namespace LoopPuzzle
                                         if (currentData[i, j - 2].Equals("0") && indexV[start_point - gridDimensionX] == 1 && (indexH[start_point + 1] == 0 || indexH[start_point + 1] == -1 && GetLinkCount(i + 2, j) == 2))
                                             indexV[start_point + 1] = 1;
                                     }
-                                    else if (j < gridDimensionY - 2 && currentData[i, j + 2].Equals("0") && indexV[start_point + gridDimensionX + 2] == 1 && (indexH[start_point + gridDimensionX + 2] == 0 || indexH[start_point + gridDimensionX + 2] == -1 && GetLinkCount(i + 2, j + 1) == 2))
+                                    if (j < gridDimensionY - 2 && currentData[i, j + 2].Equals("0") && indexV[start_point + gridDimensionX + 2] == 1 && (indexH[start_point + gridDimensionX + 2] == 0 || indexH[start_point + gridDimensionX + 2] == -1 && GetLinkCount(i + 2, j + 1) == 2))
                                     {
                                         indexV[start_point + 1] = 1;
                                     }
@@ -1916,7 +1916,7 @@ namespace LoopPuzzle
                                         if (currentData[i, j - 2].Equals("0") && indexV[start_point - gridDimensionX - 1] == 1 && (indexH[start_point - 1] == 0 || indexH[start_point - 1] == -1 && GetLinkCount(i - 1, j) == 2))
                                             indexV[start_point] = 1;
                                     }
-                                    else if (j < gridDimensionY - 2 && currentData[i, j + 2].Equals("0") && indexV[start_point + gridDimensionX + 1] == 1 && (indexH[start_point + gridDimensionX] == 0 || indexH[start_point + gridDimensionX] == -1 && GetLinkCount(i - 1, j + 1) == 2))
+                                    if (j < gridDimensionY - 2 && currentData[i, j + 2].Equals("0") && indexV[start_point + gridDimensionX + 1] == 1 && (indexH[start_point + gridDimensionX] == 0 || indexH[start_point + gridDimensionX] == -1 && GetLinkCount(i - 1, j + 1) == 2))
                                     {
                                         indexV[start_point] = 1;
                                     }
@@ -1928,7 +1928,7 @@ namespace LoopPuzzle
                                         if (currentData[i - 2, j].Equals("0") && indexH[start_point + gridDimensionX] == 1 && (indexV[start_point + gridDimensionX + 1] == 0 || indexV[start_point + gridDimensionX + 1] == -1 && GetLinkCount(i, j + 2) == 2))
                                             indexH[start_point + gridDimensionX + 1] = 1;
                                     }
-                                    else if (i < gridDimensionX - 2 && currentData[i + 2, j].Equals("0") && indexH[start_point + gridDimensionX + 2] == 1 && (indexV[start_point + gridDimensionX + 2] == 0 || indexV[start_point + gridDimensionX + 2] == -1 && GetLinkCount(i + 1, j + 2) == 2))
+                                    if (i < gridDimensionX - 2 && currentData[i + 2, j].Equals("0") && indexH[start_point + gridDimensionX + 2] == 1 && (indexV[start_point + gridDimensionX + 2] == 0 || indexV[start_point + gridDimensionX + 2] == -1 && GetLinkCount(i + 1, j + 2) == 2))
                                     {
                                         indexH[start_point + gridDimensionX + 1] = 1;
                                     }
@@ -1940,7 +1940,7 @@ namespace LoopPuzzle
                                         if (currentData[i - 2, j].Equals("0") && indexH[start_point - 1] == 1 && (indexV[start_point - gridDimensionX - 1] == 0 || indexV[start_point - gridDimensionX - 1] == -1 && GetLinkCount(i, j - 1) == 2))
                                             indexH[start_point] = 1;
                                     }
-                                    else if (i < gridDimensionX - 2 && currentData[i + 2, j].Equals("0") && indexH[start_point + 1] == 1)
+                                    if (i < gridDimensionX - 2 && currentData[i + 2, j].Equals("0") && indexH[start_point + 1] == 1)
                                     {
                                         {
                                             if (indexV[start_point - gridDimensionX] == 0 || indexV[start_point - gridDimensionX] == -1 && GetLinkCount(i + 1, j - 1) == 2)

@@ -231,9 +231,10 @@ namespace LoopPuzzle
 
         /// <summary>
         /// Walks drawn edges from (col, row) the same way LoopCount does, and leaves col and row at
-        /// the stopping point. It stops at a point without exactly two links, or at the left or
-        /// right border column on a row other than the start row. It also stops at the top or
-        /// bottom border row once the column has moved off the start column.
+        /// the stopping point. It stops when no unvisited drawn neighbour is left, at a point
+        /// without exactly two links, or at the left or right border column on a row other than
+        /// the start row. It also stops at the top or bottom border row once the column has moved
+        /// off the start column.
         /// </summary>
         private void IsOutsideBlock(ref int col, ref int row)
         {
@@ -267,8 +268,8 @@ namespace LoopPuzzle
                     row++;
                 }
                 // The border test uses the start row kept in temp1. Reaching a side column on the
-                // start row therefore does not end the walk.
-                if ((GetLinkCount(col, row) != 2)  || ((row != temp1) && (col == 0 || col == gridDimensionX)))
+                // start row therefore does not end the walk. A pass that took no step ends it.
+                if ((point == new Point(col, row)) || (GetLinkCount(col, row) != 2)  || ((row != temp1) && (col == 0 || col == gridDimensionX)))
                 {
                     break;
                 }

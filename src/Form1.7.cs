@@ -26,7 +26,7 @@ namespace LoopPuzzle
         private int lineCount;
         private int hintCount = 60;
         private Random rand = new Random();
-        private List<int[]> routeData = new List<int[]>();
+        private RouteList routeData = new RouteList();
         private Color lineColor = Color.Blue;
         private Color highlightColor = Color.Yellow;
         private Color backColor = Color.Lavender;
@@ -46,6 +46,17 @@ namespace LoopPuzzle
         private FollowPlaceNumberDelegate followPlaceNumberDelegate;
         private FollowSolvePuzzleDelegate followSolvePuzzleDelegate;
         private SetStatusLabelDelegate setStatusLabelDelegate;
+
+        /// <summary>
+        /// BreakRoute がたどった (列, 行, 向き) の記録。Contains は中身で比べる
+        /// </summary>
+        private class RouteList : List<int[]>
+        {
+            public new bool Contains(int[] route)
+            {
+                return Exists(r => r[0] == route[0] && r[1] == route[1] && r[2] == route[2]);
+            }
+        }
 
         /// <summary>
         /// コンストラクタ

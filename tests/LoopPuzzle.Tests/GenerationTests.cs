@@ -64,6 +64,22 @@ namespace LoopPuzzle.Tests
         }
 
         [Fact]
+        public void AWalkRoundAPocketGoesOnThroughItsOtherOpening()
+        {
+            // The walk right from (1,1) goes round the 2x2 pocket (1,1)-(2,2) and back into
+            // (1,1) from below; a cell it has already left the same way is not walked again, so
+            // it goes on left through (0,1) and reaches the west border.
+            using (var b = new Board(".....", ".....", ".....", "....."))
+            {
+                b.H[Board.P(1, 1)] = b.V[Board.P(3, 1)] = b.V[Board.P(3, 2)] = 1;
+                b.H[Board.P(2, 3)] = b.H[Board.P(1, 3)] = b.V[Board.P(1, 2)] = 1;
+                b.Set("orgCol", 1);
+                b.Set("orgRow", 1);
+                Assert.True((bool)b.Call("BreakRoute", 1, 1, 0));
+            }
+        }
+
+        [Fact]
         public void TheCentreClueOfAnOddGridIsRemovedOnceOrKept()
         {
             using (var d = new Driver(5, 5))
