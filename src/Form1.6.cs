@@ -622,6 +622,7 @@ namespace LoopPuzzle
                 if (byteLength != bs.Length)
                 {
                     SetStatusLabel(1, "読み込みに失敗しました。");
+                    placeMode = pm;
                     return;
                 }
 
@@ -667,6 +668,12 @@ namespace LoopPuzzle
                     string[] tmp = key.Substring(key.IndexOf('(') + 1, key.IndexOf(')') - key.IndexOf('(') - 1).Split('x');
                     int width = int.Parse(tmp[0]);
                     int height = int.Parse(tmp[1]);
+                    // The data line must follow with its "Dat1:" prefix and no more values than
+                    // cells; anything else is reported by the catch below.
+                    if (lines.Length < 2 || lines[1].Length < 5 || lines[1].Split(',').Length > width * height)
+                    {
+                        throw new FormatException("データを読み込めません");
+                    }
 
                     if (width != gridDimensionX || height != gridDimensionY)
                     {
@@ -698,8 +705,7 @@ namespace LoopPuzzle
                 cvMode = -1;
                 ResetNumberTable(0);
 
-                // Substring(5) skips the "Dat1:" prefix. A file with more values than cells would
-                // index past textBox.
+                // Substring(5) skips the "Dat1:" prefix.
                 string[] strArray = dt[0].Substring(5).Split(',');
                 for (int i = 0; i < strArray.Length; i++)
                 {
@@ -857,6 +863,7 @@ namespace LoopPuzzle
                 catch (Exception)
                 {
                     CustomMessageBox.Show(this, "", "書き込みに失敗しました", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    return false;
                 }
                 finally
                 {
@@ -868,7 +875,11 @@ namespace LoopPuzzle
                     }
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                CustomMessageBox.Show(this, ex.Message, "書き込みに失敗しました", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                return false;
+            }
             return true;
         }
 

@@ -73,6 +73,16 @@ namespace LoopPuzzle.Tests
             using (var d = new Driver(5, 5))
             {
                 d.Generate();
+                // A file that cannot be written: the error is shown and the window stays.
+                d.Answer("Yes");
+                d.ChooseFile(Path.Combine(dir, "none", "q.dat"));
+                d.Answer("OK");
+                d.Answer("OK");
+                d.Tool(10).PerformClick();
+                Assert.Equal("書き込みに失敗しました", d.Dialogs.Last());
+                Assert.True(d.Form.Visible);
+
+                d.Dialogs.Clear();
                 d.Answer("Yes");
                 d.ChooseFile(file);
                 d.Answer("OK");
@@ -148,20 +158,27 @@ namespace LoopPuzzle.Tests
         {
             string plain = Path.Combine(dir, "plain.dat");
             string noHeader = Path.Combine(dir, "nohead.dat");
+            string noData = Path.Combine(dir, "nodata.dat");
+            string shortData = Path.Combine(dir, "short.dat");
+            string tooMany = Path.Combine(dir, "toomany.dat");
             File.WriteAllText(plain, "not a puzzle");
             Write(noHeader, "Dat1:1,2,3", true);
+            Write(noData, "#SlitherLink Data(6x6)#\n", true);
+            Write(shortData, "#SlitherLink Data(5x5)#\nDat", true);
+            Write(tooMany, "#SlitherLink Data(5x5)#\nDat1:" + string.Join(",", Enumerable.Repeat("2", 26)), true);
+            string[] files = { plain, noHeader, noData, shortData, tooMany };
             using (var d = new Driver(5, 5))
             {
                 d.Generate();
                 int[] clues = d.Clues();
-                foreach (string file in new[] { plain, noHeader })
+                foreach (string file in files)
                 {
                     d.Answer("No");
                     d.ChooseFile(file);
                     d.Answer("OK");
                     d.Tool(0).PerformClick();
                 }
-                Assert.Equal(new[] { "確認", "データ読込", "エラー", "確認", "データ読込", "エラー" }, d.Dialogs);
+                Assert.Equal(files.SelectMany(f => new[] { "確認", "データ読込", "エラー" }), d.Dialogs);
                 Assert.Equal(3, Form1.placeMode);
                 Assert.Equal(5, Form1.gridDimensionX);
                 Assert.Equal(clues, d.Clues());
