@@ -74,6 +74,8 @@ namespace LoopPuzzle
 				gr = Graphics.FromImage(bitmap);
 				gr.Clear(Color.White);
 				DrawCanvas(gr, PointF.Empty);
+				gr.Dispose();
+				canvas.Image?.Dispose();
 				canvas.Image = bitmap;
 				int num = 0;
 				for (int n = 0; n < gridDimensionY; n++) {

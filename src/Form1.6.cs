@@ -292,6 +292,7 @@ namespace LoopPuzzle
                 if ((placeMode == 2 && isInside[i, j])
                     || (placeMode == 3 && allSolved && isInside[i, j] && (!isNext || endCount == cvData.Count)))
                 {
+                    brush.Dispose();
                     brush = new SolidBrush(highlightColor);
                 }
                 gr.FillRectangle(brush, new Rectangle(new Point((int)po.X + i * cellSize + 10, (int)po.Y + j * cellSize + 10),
@@ -311,8 +312,10 @@ namespace LoopPuzzle
                         fc = Color.Navy;
                     }
                     SizeF size = gr.MeasureString(currentData[i, j], textBox[0].Font);
-                    gr.DrawString(currentData[i, j], textBox[0].Font, new SolidBrush(fc), new PointF(po.X + i * cellSize +
+                    brush = new SolidBrush(fc);
+                    gr.DrawString(currentData[i, j], textBox[0].Font, brush, new PointF(po.X + i * cellSize +
                         (cellSize - size.Width) / 2 + 6, po.Y + j * cellSize + (cellSize - size.Height) / 2 + 6));
+                    brush.Dispose();
                 }
             }
 
@@ -322,7 +325,7 @@ namespace LoopPuzzle
                 {
                     // The dots sit at every lattice point, including the far border. This is why
                     // the loops run to <= gridDimension.
-                    gr.FillEllipse(new SolidBrush(Color.Navy), (int)po.X + i * cellSize, (int)po.Y + j * cellSize, 10, 10);
+                    gr.FillEllipse(Brushes.Navy, (int)po.X + i * cellSize, (int)po.Y + j * cellSize, 10, 10);
                 }
             }
         }
@@ -373,7 +376,9 @@ namespace LoopPuzzle
             }
 
             DrawCanvas(gr, po);
+            gr.Dispose();
 
+            canvas.Image?.Dispose();
             canvas.Image = bitmap;
         }
 
@@ -465,7 +470,9 @@ namespace LoopPuzzle
             }
 
             DrawCanvas(gr, PointF.Empty);
+            gr.Dispose();
 
+            canvas.Image?.Dispose();
             canvas.Image = bitmap;
         }
 
