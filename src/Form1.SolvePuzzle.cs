@@ -1110,7 +1110,7 @@ namespace LoopPuzzle
                                         indexH[start_point] = 0;
                                     }
                                 }
-                                // Everything from here down to the brace before Restart_Solver10
+                                // Everything from here down to the brace before StepCheck
                                 // is inside this test. That includes the border rules and the
                                 // rules for a neighbouring 0, so they only run when the cell had
                                 // exactly one edge drawn when currentLoopCount was read.
@@ -1126,7 +1126,7 @@ namespace LoopPuzzle
                                             if (j > 0 && indexV[start_point - gridDimensionX] == 1 || i < gridDimensionX - 1 && indexH[start_point + 1] == 1)
                                             {
                                                 indexH[start_point + gridDimensionX + 1] = 1;
-                                                goto Restart_Solver2;
+                                                goto BorderRules;
                                             }
                                     }
                                     if (indexH[start_point + gridDimensionX + 1] == 1)
@@ -1135,7 +1135,7 @@ namespace LoopPuzzle
                                             if (j < gridDimensionY - 1 && indexV[start_point + gridDimensionX + 2] == 1 || i < gridDimensionX - 1 && indexH[start_point + gridDimensionX + 2] == 1)
                                             {
                                                 indexH[start_point] = 1;
-                                                goto Restart_Solver2;
+                                                goto BorderRules;
                                             }
                                     }
                                     if (indexV[start_point] == 1)
@@ -1144,7 +1144,7 @@ namespace LoopPuzzle
                                             if (j < gridDimensionY - 1 && indexV[start_point + gridDimensionX + 1] == 1 || i > 0 && indexH[start_point + gridDimensionX] == 1)
                                             {
                                                 indexV[start_point + 1] = 1;
-                                                goto Restart_Solver2;
+                                                goto BorderRules;
                                             }
                                     }
                                     if (indexV[start_point+ 1] == 1)
@@ -1156,7 +1156,7 @@ namespace LoopPuzzle
                                     // This is the jump target for the one-edge checks above.
                                     // Landing here skips the remaining one-edge checks but still
                                     // runs the border rules below.
-                                    Restart_Solver2:
+                                    BorderRules:
                                     if (i > 0 && i < gridDimensionX - 1)
                                     {
                                         if (j == 0)
@@ -1267,7 +1267,7 @@ namespace LoopPuzzle
                                                 {
                                                     indexH[start_point + gridDimensionX + 1] = 1;
                                                     indexH[start_point] = indexV[start_point] = 0;
-                                                    goto Restart_Solver10;
+                                                    goto StepCheck;
                                                 }
                                             }
                                         }
@@ -1292,7 +1292,7 @@ namespace LoopPuzzle
                                                 {
                                                     indexH[start_point] = 1;
                                                     indexH[start_point + gridDimensionX + 1] = indexV[start_point] = 0;
-                                                    goto Restart_Solver10;
+                                                    goto StepCheck;
                                                 }
                                             }
                                         }
@@ -1313,7 +1313,7 @@ namespace LoopPuzzle
                                                 {
                                                     indexV[start_point + 1] = 1;
                                                     indexH[start_point] = indexV[start_point] = 0;
-                                                    goto Restart_Solver10;
+                                                    goto StepCheck;
                                                 }
                                             }
                                         }
@@ -1334,7 +1334,7 @@ namespace LoopPuzzle
                                                 {
                                                     indexV[start_point] = 1;
                                                     indexH[start_point] = indexV[start_point + 1] = 0;
-                                                    goto Restart_Solver10;
+                                                    goto StepCheck;
                                                 }
                                             }
                                         }
@@ -1353,7 +1353,7 @@ namespace LoopPuzzle
                                 }
                                 // This is the jump target for the border rules above. A jump here
                                 // skips the rest of those border tests, but not the step check.
-                                Restart_Solver10:
+                                StepCheck:
                                 if (placeMode == 3 && isNext)
                                 {
                                     correct = IsPuzzleSolved(i, j, indexCopyH, indexCopyV);
@@ -1810,7 +1810,7 @@ namespace LoopPuzzle
                                             if (indexH[start_point + 1] != 0 || indexH[start_point + gridDimensionX + 2] != 0)
                                             {
                                                 indexH[start_point + 1] = indexV[start_point + 1] = indexH[start_point + gridDimensionX + 2] = 1;
-                                                goto Restart_Solver3;
+                                                goto DiagonalZeroRules;
                                             }
                                         }
                                         if ((indexH[start_point - 1] != 0 || indexH[start_point + gridDimensionX] != 0) && (indexH[start_point + 1] == 0 || indexH[start_point + gridDimensionX + 2] == 0))
@@ -1825,7 +1825,7 @@ namespace LoopPuzzle
                                             if (indexV[start_point + gridDimensionX + 1] != 0 || indexV[start_point + gridDimensionX + 2] != 0)
                                             {
                                                 indexH[start_point + gridDimensionX + 1] = indexV[start_point + gridDimensionX + 1] = indexV[start_point + gridDimensionX + 2] = 1;
-                                                goto Restart_Solver3;
+                                                goto DiagonalZeroRules;
                                             }
                                         }
                                         if (indexV[start_point - gridDimensionX - 1] != 0 || indexV[start_point - gridDimensionX] != 0)
@@ -1840,7 +1840,7 @@ namespace LoopPuzzle
                                 // one vertex, and the other two edges at that vertex are the 0's
                                 // and empty. So our two edges there can only be drawn together,
                                 // which a 1 cannot do, and both are emptied.
-                                Restart_Solver3:
+                                DiagonalZeroRules:
                                 if (j > 0 && i > 0 && currentData[i - 1, j - 1].Equals("0"))
                                 {
                                     indexH[start_point] = indexV[start_point] = 0;
