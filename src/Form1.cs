@@ -640,8 +640,8 @@ namespace LoopPuzzle
                             {
                                 orgCol = col;
                                 orgRow = row;
-                                if (BreakRoute(col, row, 0) &&
-                                    BreakRoute(col, row, 1))
+                                if (BreakRoute(col, row, MakeRoute.lkRight) &&
+                                    BreakRoute(col, row, MakeRoute.lkLeft))
                                 {
                                     // 線の向きを変えて内部に取り込む
                                     indexH[index + row] = -1;
@@ -680,8 +680,8 @@ namespace LoopPuzzle
                                 orgCol = col;
                                 orgRow = row;
                                 // 線の向きを変えて内部に取り込む
-                                if (BreakRoute(col, row, 2) &&
-                                    BreakRoute(col, row, 3))
+                                if (BreakRoute(col, row, MakeRoute.lkDown) &&
+                                    BreakRoute(col, row, MakeRoute.lkUp))
                                 {
                                     indexH[index + row] = 1;
                                     indexV[index + row] = -1;
@@ -744,7 +744,7 @@ namespace LoopPuzzle
                     orgCol = 0;
                     orgRow = row;
                     routeData.Clear();
-                    if (BreakRoute(0, row, 0))
+                    if (BreakRoute(0, row, MakeRoute.lkRight))
                     {
                         result = true;
                         break;
@@ -761,7 +761,7 @@ namespace LoopPuzzle
                         orgCol = col;
                         orgRow = 0;
                         routeData.Clear();
-                        if (BreakRoute(col, 0, 2))
+                        if (BreakRoute(col, 0, MakeRoute.lkDown))
                         {
                             result = true;
                             break;
@@ -778,7 +778,7 @@ namespace LoopPuzzle
                             orgCol = gridDimensionX - 1;
                             orgRow = row;
                             routeData.Clear();
-                            if (BreakRoute(gridDimensionX - 1, row, 1))
+                            if (BreakRoute(gridDimensionX - 1, row, MakeRoute.lkLeft))
                             {
                                 result = true;
                                 break;
@@ -795,7 +795,7 @@ namespace LoopPuzzle
                                 orgCol = col;
                                 orgRow = gridDimensionY - 1;
                                 routeData.Clear();
-                                if (BreakRoute(col, gridDimensionY - 1, 3))
+                                if (BreakRoute(col, gridDimensionY - 1, MakeRoute.lkUp))
                                 {
                                     result = true;
                                     break;
@@ -823,10 +823,10 @@ namespace LoopPuzzle
                     // List.Contains on int arrays compares references, so these freshly created
                     // arrays never match. This check, and the visited checks in BreakRoute, are
                     // always false.
-                    if (routeData.Contains(new int[] { col, row, 0 }) ||
-                        routeData.Contains(new int[] { col, row, 1 }) ||
-                        routeData.Contains(new int[] { col, row, 2 }) ||
-                        routeData.Contains(new int[] { col, row, 3 }))
+                    if (routeData.Contains(new int[] { col, row, MakeRoute.lkRight }) ||
+                        routeData.Contains(new int[] { col, row, MakeRoute.lkLeft }) ||
+                        routeData.Contains(new int[] { col, row, MakeRoute.lkDown }) ||
+                        routeData.Contains(new int[] { col, row, MakeRoute.lkUp }))
                     {
                         continue;
                     }
@@ -835,7 +835,7 @@ namespace LoopPuzzle
                     {
                         orgCol = col;
                         orgRow = row;
-                        if (!BreakRoute(col, row, 2) && !BreakRoute(col, row, 3))
+                        if (!BreakRoute(col, row, MakeRoute.lkDown) && !BreakRoute(col, row, MakeRoute.lkUp))
                         {
                             result = true;
                             break;
@@ -1065,7 +1065,7 @@ namespace LoopPuzzle
                 routeData.Add(new int[] { col, row, flags });
             }
 
-            if (flags == 0)
+            if (flags == MakeRoute.lkRight)
             {
                 if (indexV[index + 1] == 1)
                 {
@@ -1082,19 +1082,19 @@ namespace LoopPuzzle
                         isIsolated = true;
                     }
                 }
-                else if (!routeData.Contains(new int[] { col + 1, row, 0 }))
+                else if (!routeData.Contains(new int[] { col + 1, row, MakeRoute.lkRight }))
                 {
                     if (!isInside[col + 1, row])
                     {
                         if ((!currentData[col + 1, row].Equals("3") || GetLoopCount(col + 1, row) < 2))
                         {
                             isIsolated = BreakRoute(col + 1, row, flags);
-                            if (!isIsolated && !routeData.Contains(new int[] { col + 1, row, 2 }))
+                            if (!isIsolated && !routeData.Contains(new int[] { col + 1, row, MakeRoute.lkDown }))
                             {
-                                isIsolated = BreakRoute(col + 1, row, 2);
-                                if (!isIsolated && !routeData.Contains(new int[] { col + 1, row, 3 }))
+                                isIsolated = BreakRoute(col + 1, row, MakeRoute.lkDown);
+                                if (!isIsolated && !routeData.Contains(new int[] { col + 1, row, MakeRoute.lkUp }))
                                 {
-                                    isIsolated = BreakRoute(col + 1, row, 3);
+                                    isIsolated = BreakRoute(col + 1, row, MakeRoute.lkUp);
                                 }
                             }
                         }
@@ -1112,7 +1112,7 @@ namespace LoopPuzzle
                     }
                 }
             }
-            else if (flags == 1)
+            else if (flags == MakeRoute.lkLeft)
             {
                 if (indexV[index] == 1)
                 {
@@ -1129,7 +1129,7 @@ namespace LoopPuzzle
                         isIsolated = true;
                     }
                 }
-                else if (!routeData.Contains(new int[] { col - 1, row, 1 }))
+                else if (!routeData.Contains(new int[] { col - 1, row, MakeRoute.lkLeft }))
                 {
                     if (!isInside[col - 1, row])
                     {
@@ -1138,13 +1138,13 @@ namespace LoopPuzzle
                             isIsolated = BreakRoute(col - 1, row, flags);
                             if (!isIsolated)
                             {
-                                if (!routeData.Contains(new int[] { col - 1, row, 2 }))
+                                if (!routeData.Contains(new int[] { col - 1, row, MakeRoute.lkDown }))
                                 {
-                                    isIsolated = BreakRoute(col - 1, row, 2);
+                                    isIsolated = BreakRoute(col - 1, row, MakeRoute.lkDown);
                                 }
-                                if (!isIsolated && !routeData.Contains(new int[] { col - 1, row, 3 }))
+                                if (!isIsolated && !routeData.Contains(new int[] { col - 1, row, MakeRoute.lkUp }))
                                 {
-                                    isIsolated = BreakRoute(col - 1, row, 3);
+                                    isIsolated = BreakRoute(col - 1, row, MakeRoute.lkUp);
                                 }
                             }
                         }
@@ -1162,7 +1162,7 @@ namespace LoopPuzzle
                     }
                 }
             }
-            else if (flags == 2)
+            else if (flags == MakeRoute.lkDown)
             {
                 if (indexH[index + gridDimensionX + 1] == 1)
                 {
@@ -1179,7 +1179,7 @@ namespace LoopPuzzle
                         isIsolated = true;
                     }
                 }
-                else if (!routeData.Contains(new int[] { col, row + 1, 2 }))
+                else if (!routeData.Contains(new int[] { col, row + 1, MakeRoute.lkDown }))
                 {
                     if (!isInside[col, row + 1])
                     {
@@ -1188,13 +1188,13 @@ namespace LoopPuzzle
                             isIsolated = BreakRoute(col, row + 1, flags);
                             if (!isIsolated)
                             {
-                                if (!routeData.Contains(new int[] { col, row + 1, 0 }))
+                                if (!routeData.Contains(new int[] { col, row + 1, MakeRoute.lkRight }))
                                 {
-                                    isIsolated = BreakRoute(col, row + 1, 0);
+                                    isIsolated = BreakRoute(col, row + 1, MakeRoute.lkRight);
                                 }
-                                if (!isIsolated && !routeData.Contains(new int[] { col, row + 1, 1 }))
+                                if (!isIsolated && !routeData.Contains(new int[] { col, row + 1, MakeRoute.lkLeft }))
                                 {
-                                    isIsolated = BreakRoute(col, row + 1, 1);
+                                    isIsolated = BreakRoute(col, row + 1, MakeRoute.lkLeft);
                                 }
                             }
                         }
@@ -1212,7 +1212,7 @@ namespace LoopPuzzle
                     }
                 }
             }
-            else if (flags == 3)
+            else if (flags == MakeRoute.lkUp)
             {
                 if (indexH[index] == 1)
                 {
@@ -1229,7 +1229,7 @@ namespace LoopPuzzle
                         isIsolated = true;
                     }
                 }
-                else if (!routeData.Contains(new int[] { col, row - 1, 3 }))
+                else if (!routeData.Contains(new int[] { col, row - 1, MakeRoute.lkUp }))
                 {
                     if (!isInside[col, row - 1])
                     {
@@ -1238,13 +1238,13 @@ namespace LoopPuzzle
                             isIsolated = BreakRoute(col, row - 1, flags);
                             if (!isIsolated)
                             {
-                                if (!routeData.Contains(new int[] { col, row - 1, 0 }))
+                                if (!routeData.Contains(new int[] { col, row - 1, MakeRoute.lkRight }))
                                 {
-                                    isIsolated = BreakRoute(col, row - 1, 0);
+                                    isIsolated = BreakRoute(col, row - 1, MakeRoute.lkRight);
                                 }
-                                if (!isIsolated && !routeData.Contains(new int[] { col, row - 1, 1 }))
+                                if (!isIsolated && !routeData.Contains(new int[] { col, row - 1, MakeRoute.lkLeft }))
                                 {
-                                    isIsolated = BreakRoute(col, row - 1, 1);
+                                    isIsolated = BreakRoute(col, row - 1, MakeRoute.lkLeft);
                                 }
                             }
                         }
