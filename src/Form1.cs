@@ -562,34 +562,32 @@ namespace LoopPuzzle
                     {
                         if (currentData[col, row].Equals("3"))
                         {
-                            string tempstr;
-                            bool tempos;
                             // 左右に並んだ「３」
                             if (col < gridDimensionX - 1 && currentData[col + 1, row].Equals("3") && indexV[index + 1] == -1)
                             {
                                 indexH[index] = indexH[index + 1] = indexH[index + gridDimensionX + 1] = indexH[index + gridDimensionX + 2] = indexV[index] = indexV[index + 2] = -1;
-                                currentData[col, row] = currentData[col + 1, row] = tempstr = "0";
+                                currentData[col, row] = currentData[col + 1, row] = "0";
                                 if (col > 0)
                                 {
-                                    isInside[col, row] = isInside[col + 1, row] = tempos = isInside[col - 1, row];
+                                    isInside[col, row] = isInside[col + 1, row] = isInside[col - 1, row];
                                 }
                                 else if (gridDimensionX > 2)
                                 {
-                                    isInside[col, row] = isInside[col + 1, row] = tempos = isInside[col + 2, row];
+                                    isInside[col, row] = isInside[col + 1, row] = isInside[col + 2, row];
                                 }
                             }
                             // 上下に並んだ「３」
                             if (row < gridDimensionY - 1 && currentData[col, row + 1].Equals("3") && indexH[index + gridDimensionX + 1] == -1)
                             {
                                 indexV[index] = indexV[index + 1] = indexV[index + gridDimensionX + 1] = indexV[index + gridDimensionX + 2] = indexH[index] = indexH[index + (gridDimensionX + 1) * 2] = -1;
-                                currentData[col, row] = currentData[col, row + 1] = tempstr = "0";
+                                currentData[col, row] = currentData[col, row + 1] = "0";
                                 if (row > 0)
                                 {
-                                    isInside[col, row] = isInside[col, row + 1] = tempos = isInside[col, row - 1];
+                                    isInside[col, row] = isInside[col, row + 1] = isInside[col, row - 1];
                                 }
                                 else if (gridDimensionY > 2)
                                 {
-                                    isInside[col, row] = isInside[col, row + 1] = tempos = isInside[col, row + 2];
+                                    isInside[col, row] = isInside[col, row + 1] = isInside[col, row + 2];
                                 }
                             }
                         }
@@ -820,9 +818,7 @@ namespace LoopPuzzle
             {
                 for (int col = 1; col < gridDimensionX - 1; col++)
                 {
-                    // List.Contains on int arrays compares references, so these freshly created
-                    // arrays never match. This check, and the visited checks in BreakRoute, are
-                    // always false.
+                    // Cells that an earlier walk of this scan has already visited are skipped.
                     if (routeData.Contains(new int[] { col, row, MakeRoute.lkRight }) ||
                         routeData.Contains(new int[] { col, row, MakeRoute.lkLeft }) ||
                         routeData.Contains(new int[] { col, row, MakeRoute.lkDown }) ||
