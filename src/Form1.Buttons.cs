@@ -54,20 +54,20 @@ namespace LoopPuzzle
 					// Text boxes move from the canvas back onto the form and are laid out row by
 					// row, each placed 4 pixels after the previous box, so the layout depends on
 					// the order k.
-					int m = k % gridDimensionX;
-					double x;
+					int colMod = k % gridDimensionX;
+					double top;
 					if ((k / gridDimensionX).Equals(0)) {
-						x = top0 + 15;
+						top = top0 + 15;
 					} else {
-						x = textBox[k - gridDimensionX].Bottom + 4;
+						top = textBox[k - gridDimensionX].Bottom + 4;
 					}
-					double y;
-					if (m.Equals(0)) {
-						y = (formWidth - cellSize * gridDimensionX) * 0.5 + 5;
+					double left;
+					if (colMod.Equals(0)) {
+						left = (formWidth - cellSize * gridDimensionX) * 0.5 + 5;
 					} else {
-						y = textBox[k - 1].Right + 4;
+						left = textBox[k - 1].Right + 4;
 					}
-					textBox[k].Location = new Point((int)y, (int)x);
+					textBox[k].Location = new Point((int)left, (int)top);
 					Controls.Add(textBox[k]);
 				}
 				Bitmap bitmap = new Bitmap(canvas.Width, canvas.Height);
@@ -77,22 +77,22 @@ namespace LoopPuzzle
 				gr.Dispose();
 				canvas.Image?.Dispose();
 				canvas.Image = bitmap;
-				int num = 0;
-				for (int n = 0; n < gridDimensionY; n++) {
-					for (int num2 = 0; num2 < gridDimensionX; num2++) {
-						if (!currentData[num2, n].Equals(string.Empty)) {
-							num++;
+				int count = 0;
+				for (i = 0; i < gridDimensionY; i++) {
+					for (j = 0; j < gridDimensionX; j++) {
+						if (!currentData[j, i].Equals(string.Empty)) {
+							count++;
 						}
 					}
 				}
 				// An empty board goes back to the idle state, with only the first three buttons
 				// enabled.
-				if (num.Equals(0)) {
+				if (count.Equals(0)) {
 					placeMode = -1;
 					buttonEnabled.Clear();
-					for (int num3 = 0; num3 < button.Length; num3++) {
-						if (num3 < 3) {
-							buttonEnabled.Add(num3);
+					for (int k = 0; k < button.Length; k++) {
+						if (k < 3) {
+							buttonEnabled.Add(k);
 						}
 					}
 					EnableButtons();
@@ -107,15 +107,15 @@ namespace LoopPuzzle
 				// orgData keeps the entered clues so later retries can start again from them.
 				Array.Copy(currentData, orgData, currentData.Length);
 				Array.Copy(currentData, tempData, currentData.Length);
-				isNext = orgIsNext = tryOver = default(bool);
-				solveMode = quitProcess = default(bool);
+				isNext = orgIsNext = tryOver = false;
+				solveMode = quitProcess = false;
 				buttonEnabled.Clear();
 				EnableButtons();
-				for (int num4 = 0; num4 < toolStripButton.Length; num4++) {
-					if (num4.Equals(7)) {
-						toolStripButton[num4].Enabled = true;
+				for (int k = 0; k < toolStripButton.Length; k++) {
+					if (k.Equals(7)) {
+						toolStripButton[k].Enabled = true;
 					} else {
-						toolStripButton[num4].Enabled = false;
+						toolStripButton[k].Enabled = false;
 					}
 				}
 				SetCurrentCell();
@@ -146,20 +146,20 @@ namespace LoopPuzzle
 			ResetNumberTable(flags);
 			button[1].Text = "出題完了(&M)";
 			cvData.Clear();
-			cvMode = (undoCount = (maxUndo = (redoCount = (cvCount = (endCount = 0)))));
+			cvMode = undoCount = maxUndo = redoCount = cvCount = endCount = 0;
 			EnableTimer(false);
 			buttonEnabled.Clear();
-			for (int n = 0; n < button.Length; n++) {
-				if (n.Equals(1) || n >= 6) {
-					buttonEnabled.Add(n);
+			for (int i = 0; i < button.Length; i++) {
+				if (i.Equals(1) || i >= 6) {
+					buttonEnabled.Add(i);
 				}
 			}
 			EnableButtons();
-			for (int num2 = 0; num2 < toolStripButton.Length; num2++) {
-				if (num2 < 2 || (num2 > 4 && num2 < 9)) {
-					toolStripButton[num2].Enabled = false;
+			for (int i = 0; i < toolStripButton.Length; i++) {
+				if (i < 2 || (i > 4 && i < 9)) {
+					toolStripButton[i].Enabled = false;
 				} else {
-					toolStripButton[num2].Enabled = true;
+					toolStripButton[i].Enabled = true;
 				}
 			}
 			SetStatusLabel(1, "出題が完了したら「出題完了」ボタンをクリックして下さい。");
@@ -222,114 +222,114 @@ namespace LoopPuzzle
 				{
 					for (j = 0; j < gridDimensionX + 1; j++)
 					{
-						int numPZloop = j + i * (gridDimensionX + 1);
+						int index = j + i * (gridDimensionX + 1);
 						if (i < gridDimensionY && j < gridDimensionX)
 						{
 							if (isEmpty && isInside[j, i])
 							{
 								isEmpty = false;
 							}
-							int num = j + i * gridDimensionX;
-							if (canvas.Controls.Contains(textBox[num]))
+							int cell = j + i * gridDimensionX;
+							if (canvas.Controls.Contains(textBox[cell]))
 							{
-								canvas.Controls.Remove(textBox[num]);
-								double x;
+								canvas.Controls.Remove(textBox[cell]);
+								double top;
 								if (i.Equals(0))
 								{
-									x = top0 + 15;
+									top = top0 + 15;
 								}
 								else
 								{
-									x = textBox[num - gridDimensionX].Bottom + 4;
+									top = textBox[cell - gridDimensionX].Bottom + 4;
 								}
-								double y;
+								double left;
 								if (j.Equals(0))
 								{
-									y = (formWidth - cellSize * gridDimensionX) * 0.5 + 5;
+									left = (formWidth - cellSize * gridDimensionX) * 0.5 + 5;
 								}
 								else
 								{
-									y = textBox[num - 1].Right + 4;
+									left = textBox[cell - 1].Right + 4;
 								}
-								textBox[num].Text = string.Empty;
+								textBox[cell].Text = string.Empty;
 								if (isInside[j, i])
 								{
-									textBox[num].BackColor = highlightColor;
+									textBox[cell].BackColor = highlightColor;
 								}
-								textBox[num].Location = new Point((int)y, (int)x);
-								Controls.Add(textBox[num]);
+								textBox[cell].Location = new Point((int)left, (int)top);
+								Controls.Add(textBox[cell]);
 							}
 						}
 						if (i > 0 && i < gridDimensionY && j > 0 && j < gridDimensionX)
 						{
 							if (isInside[j, i])
 							{
-								indexH[numPZloop] = ((!isInside[j, i - 1]) ? 1 : 0);
-								indexV[numPZloop] = ((!isInside[j - 1, i]) ? 1 : 0);
+								indexH[index] = !isInside[j, i - 1] ? 1 : 0;
+								indexV[index] = !isInside[j - 1, i] ? 1 : 0;
 							}
 							else
 							{
-								indexH[numPZloop] = ((isInside[j, i - 1]) ? 1 : 0);
-								indexV[numPZloop] = ((isInside[j - 1, i]) ? 1 : 0);
+								indexH[index] = isInside[j, i - 1] ? 1 : 0;
+								indexV[index] = isInside[j - 1, i] ? 1 : 0;
 							}
 						}
 						else if (i.Equals(0))
 						{
 							if (j < gridDimensionX)
 							{
-								indexH[numPZloop] = ((isInside[j, i]) ? 1 : 0);
+								indexH[index] = isInside[j, i] ? 1 : 0;
 								if (j.Equals(0))
 								{
-									indexV[numPZloop] = ((isInside[j, i]) ? 1 : 0);
+									indexV[index] = isInside[j, i] ? 1 : 0;
 								}
 								else if (isInside[j, i])
 								{
-									indexV[numPZloop] = ((!isInside[j - 1, i]) ? 1 : 0);
+									indexV[index] = !isInside[j - 1, i] ? 1 : 0;
 								}
 								else
 								{
-									indexV[numPZloop] = ((isInside[j - 1, i]) ? 1 : 0);
+									indexV[index] = isInside[j - 1, i] ? 1 : 0;
 								}
 							}
 							else if (j.Equals(gridDimensionX))
 							{
 								// The right edge column has no horizontal edge to its right, and
 								// the bottom row has no vertical edge below.
-								indexH[numPZloop] = 0;
-								indexV[numPZloop] = ((isInside[j - 1, i]) ? 1 : 0);
+								indexH[index] = 0;
+								indexV[index] = isInside[j - 1, i] ? 1 : 0;
 							}
 						}
 						else if (i.Equals(gridDimensionY))
 						{
 							if (j < gridDimensionX)
 							{
-								indexH[numPZloop] = ((isInside[j, i - 1]) ? 1 : 0);
+								indexH[index] = isInside[j, i - 1] ? 1 : 0;
 							}
 							else if (j.Equals(gridDimensionX))
 							{
-								indexH[numPZloop] = 0;
+								indexH[index] = 0;
 							}
-							indexV[numPZloop] = 0;
+							indexV[index] = 0;
 						}
 						else if (j.Equals(0))
 						{
 							if (isInside[j, i])
 							{
-								indexH[numPZloop] = ((!isInside[j, i - 1]) ? 1 : 0);
+								indexH[index] = !isInside[j, i - 1] ? 1 : 0;
 								// In column 0 the left side of an inside cell always borders the
 								// outside, so its vertical edge is always part of the loop.
-								indexV[numPZloop] = 1;
+								indexV[index] = 1;
 							}
 							else
 							{
-								indexH[numPZloop] = ((isInside[j, i - 1]) ? 1 : 0);
-								indexV[numPZloop] = 0;
+								indexH[index] = isInside[j, i - 1] ? 1 : 0;
+								indexV[index] = 0;
 							}
 						}
 						else if (j.Equals(gridDimensionX))
 						{
-							indexH[numPZloop] = 0;
-							indexV[numPZloop] = ((isInside[j - 1, i]) ? 1 : 0);
+							indexH[index] = 0;
+							indexV[index] = isInside[j - 1, i] ? 1 : 0;
 						}
 					}
 					ClearTableModification();
@@ -363,15 +363,15 @@ namespace LoopPuzzle
 					SetCurrentCell();
 					buttonEnabled.Clear();
 					EnableButtons();
-					for (int num2 = 0; num2 < toolStripButton.Length; num2++)
+					for (int k = 0; k < toolStripButton.Length; k++)
 					{
-						if (num2.Equals(7))
+						if (k.Equals(7))
 						{
-							toolStripButton[num2].Enabled = true;
+							toolStripButton[k].Enabled = true;
 						}
 						else
 						{
-							toolStripButton[num2].Enabled = false;
+							toolStripButton[k].Enabled = false;
 						}
 					}
 					EnableTimer(true);
@@ -419,20 +419,20 @@ namespace LoopPuzzle
 			button[2].Text = "出題完了(&P)";
 			currentIndex = -1;
 			cvData.Clear();
-			cvMode = (undoCount = (maxUndo = (redoCount = (cvCount = (endCount = 0)))));
+			cvMode = undoCount = maxUndo = redoCount = cvCount = endCount = 0;
 			EnableTimer(false);
 			buttonEnabled.Clear();
 			EnableButton(2, true);
 			EnableButtons();
-			for (int num = 0; num < toolStripButton.Length; num++)
+			for (int i = 0; i < toolStripButton.Length; i++)
 			{
-				if (num < 2 || (num > 4 && num < 9))
+				if (i < 2 || (i > 4 && i < 9))
 				{
-					toolStripButton[num].Enabled = false;
+					toolStripButton[i].Enabled = false;
 				}
 				else
 				{
-					toolStripButton[num].Enabled = true;
+					toolStripButton[i].Enabled = true;
 				}
 			}
 			SetStatusLabel(1, "出題が完了したら「出題完了」ボタンをクリックして下さい。");
@@ -447,24 +447,24 @@ namespace LoopPuzzle
 				isNext = orgIsNext;
 				// Reveals up to 10 more solution steps per click, capped at the number of recorded
 				// steps.
-				int num = ((endCount + 10 >= cvData.Count) ? cvData.Count : (endCount + 10));
-				endCount = (maxUndo = num);
-				if (num.Equals(cvData.Count))
+				int endIndex = (endCount + 10) >= cvData.Count ? cvData.Count : (endCount + 10);
+				endCount = maxUndo = endIndex;
+				if (endIndex.Equals(cvData.Count))
 				{
-					int[] array = new int[(gridDimensionX + 1) * (gridDimensionY + 1)];
-					int[] array2 = new int[(gridDimensionX + 1) * (gridDimensionY + 1)];
-					Array.Copy(indexH, array, indexH.Length);
-					Array.Copy(indexV, array2, indexV.Length);
+					int[] tempindexH = new int[(gridDimensionX + 1) * (gridDimensionY + 1)];
+					int[] tempindexV = new int[(gridDimensionX + 1) * (gridDimensionY + 1)];
+					Array.Copy(indexH, tempindexH, indexH.Length);
+					Array.Copy(indexV, tempindexV, indexV.Length);
 					// After the last step, the recorded steps are rebuilt only when the drawn
 					// lines disagree with the stored solution.
 					if (!MatchData())
 					{
-						SetcvData(array, array2);
+						SetcvData(tempindexH, tempindexV);
 						ResetcvData();
 						GetIsInside();
 					}
 				}
-				DrawLinkLine1(num);
+				DrawLinkLine1(endIndex);
 				if (cvCount > cvData.Count - 1)
 				{
 					cvCount = cvData.Count - 1;
@@ -474,7 +474,7 @@ namespace LoopPuzzle
 			{
 				isNext = orgIsNext = true;
 				solveMode = true;
-				unSolved = (tryOver = default(bool));
+				unSolved = tryOver = false;
 				buttonEnabled.Clear();
 				EnableButtons();
 				for (int i = 0; i < toolStripButton.Length; i++)
@@ -499,10 +499,10 @@ namespace LoopPuzzle
 
 		private void button4_Click(object sender, EventArgs e)
 		{
-			isNext = (unSolved = (orgIsNext = (tryOver = default(bool))));
+			isNext = unSolved = orgIsNext = tryOver = false;
 			cvData.Clear();
 			undoCount = -1;
-			maxUndo = (redoCount = (cvCount = (endCount = 0)));
+			maxUndo = redoCount = cvCount = endCount = 0;
 			solveMode = true;
 			ClearTableModification();
 			// Restores the entered clues and clears all lines, blocks and edge states (-1 means
@@ -541,15 +541,15 @@ namespace LoopPuzzle
 			SelectTextBox(currentIndex, true);
 			buttonEnabled.Clear();
 			EnableButtons();
-			for (int num = 0; num < toolStripButton.Length; num++)
+			for (int i = 0; i < toolStripButton.Length; i++)
 			{
-				if (num.Equals(7))
+				if (i.Equals(7))
 				{
-					toolStripButton[num].Enabled = true;
+					toolStripButton[i].Enabled = true;
 				}
 				else
 				{
-					toolStripButton[num].Enabled = false;
+					toolStripButton[i].Enabled = false;
 				}
 			}
 			SetCurrentCell();
@@ -566,61 +566,61 @@ namespace LoopPuzzle
 			List<int[]> point = new List<int[]>();
 			for (int j = 0; j < gridDimensionY; j++)
 			{
-				for (int num = 0; num < gridDimensionX; num++)
+				for (int i = 0; i < gridDimensionX; i++)
 				{
 					// On the left edge, a clued cell with empty neighbours right, above and below
 					// gets random clues placed on the cell toward the board's vertical centre, and
 					// also on its right neighbour when the clue is "1"; these cells are
 					// re-randomised on each retry.
-					if ((num == 0) && (j > 0) && (j < gridDimensionY - 1) && !currentData[num, j].Equals(string.Empty) && currentData[num + 1, j].Equals(string.Empty) && currentData[num, j - 1].Equals(string.Empty) && currentData[num, j + 1].Equals(string.Empty))
+					if ((i == 0) && (j > 0) && (j < gridDimensionY - 1) && !currentData[i, j].Equals(string.Empty) && currentData[i + 1, j].Equals(string.Empty) && currentData[i, j - 1].Equals(string.Empty) && currentData[i, j + 1].Equals(string.Empty))
 					{
 						// Picks the row one step toward the middle, e.g. with gridDimensionY = 10,
 						// row 3 gives row 2 and row 7 gives row 8.
-						int num2 = ((j < gridDimensionY / 2) ? (j - 1) : (j + 1));
-						int[] item = new int[2] { num, num2 };
+						int row = j < gridDimensionY / 2 ? j - 1 : j + 1;
+						int[] item = new int[2] { i, row };
 						point.Add(item);
-						if (currentData[num, j].Equals("1"))
+						if (currentData[i, j].Equals("1"))
 						{
-							item = new int[2] { num + 1, j };
+							item = new int[2] { i + 1, j };
 							point.Add(item);
 						}
 					}
-					if (num > 0 && num < gridDimensionX - 1)
+					if (i > 0 && i < gridDimensionX - 1)
 					{
 						// Top-row counterpart: the extra clue goes one column toward the
 						// horizontal centre, and below the cell when the clue is "1".
-						if ((j == 0) && !currentData[num, j].Equals(string.Empty) && currentData[num, j + 1].Equals(string.Empty) && currentData[num - 1, j].Equals(string.Empty) && currentData[num + 1, j].Equals(string.Empty))
+						if ((j == 0) && !currentData[i, j].Equals(string.Empty) && currentData[i, j + 1].Equals(string.Empty) && currentData[i - 1, j].Equals(string.Empty) && currentData[i + 1, j].Equals(string.Empty))
 						{
-							int num3 = ((num < gridDimensionX / 2) ? (num - 1) : (num + 1));
-							int[] item = new int[2] { num3, j };
+							int col = i < gridDimensionX / 2 ? i - 1 : i + 1;
+							int[] item = new int[2] { col, j };
 							point.Add(item);
-							if (currentData[num, j].Equals("1"))
+							if (currentData[i, j].Equals("1"))
 							{
-								item = new int[2] { num, j + 1 };
+								item = new int[2] { i, j + 1 };
 								point.Add(item);
 							}
 						}
 						// Bottom-row counterpart; the "1" case adds the cell above instead.
-						if ((j == gridDimensionY - 1) && !currentData[num, j].Equals(string.Empty) && currentData[num, j - 1].Equals(string.Empty) && currentData[num - 1, j].Equals(string.Empty) && currentData[num + 1, j].Equals(string.Empty))
+						if ((j == gridDimensionY - 1) && !currentData[i, j].Equals(string.Empty) && currentData[i, j - 1].Equals(string.Empty) && currentData[i - 1, j].Equals(string.Empty) && currentData[i + 1, j].Equals(string.Empty))
 						{
-							int num3 = ((num < gridDimensionX / 2) ? (num - 1) : (num + 1));
-							int[] item = new int[2] { num3, j };
+							int col = i < gridDimensionX / 2 ? i - 1 : i + 1;
+							int[] item = new int[2] { col, j };
 							point.Add(item);
-							if (currentData[num, j].Equals("1"))
+							if (currentData[i, j].Equals("1"))
 							{
-								item = new int[2] { num, j - 1 };
+								item = new int[2] { i, j - 1 };
 								point.Add(item);
 							}
 						}
 					}
 					// Right-edge counterpart of the left-edge rule; the "1" case adds the left
 					// neighbour.
-					if ((num == gridDimensionX - 1) && (j > 0) && (j < gridDimensionY - 1) && !currentData[num, j].Equals(string.Empty) && currentData[num - 1, j].Equals(string.Empty) && currentData[num, j - 1].Equals(string.Empty) && currentData[num, j + 1].Equals(string.Empty)) {
-						int num2 = ((j < gridDimensionY / 2) ? (j - 1) : (j + 1));
-						int[] item = new int[2] { num, num2 };
+					if ((i == gridDimensionX - 1) && (j > 0) && (j < gridDimensionY - 1) && !currentData[i, j].Equals(string.Empty) && currentData[i - 1, j].Equals(string.Empty) && currentData[i, j - 1].Equals(string.Empty) && currentData[i, j + 1].Equals(string.Empty)) {
+						int row = j < gridDimensionY / 2 ? j - 1 : j + 1;
+						int[] item = new int[2] { i, row };
 						point.Add(item);
-						if (currentData[num, j].Equals("1")) {
-							item = new int[2] { num - 1, j };
+						if (currentData[i, j].Equals("1")) {
+							item = new int[2] { i - 1, j };
 							point.Add(item);
 						}
 					}
@@ -651,8 +651,7 @@ namespace LoopPuzzle
 				for (i = 0; i < point.Count; i++)
 				{
 					// Next(1, 4) yields 1, 2 or 3.
-					int num4 = rand.Next(1, 4);
-					string text = num4.ToString();
+					string text = rand.Next(1, 4).ToString();
 					tempData[point[i][0], point[i][1]] = text;
 					currentData[point[i][0], point[i][1]] = text;
 				}
@@ -679,34 +678,34 @@ namespace LoopPuzzle
 		private bool StartSolvePuzzle()
 		{
 			easyPuzzle = false;
-			bool flag = IterativelySolvePuzzle();
+			bool solved = IterativelySolvePuzzle();
 			SetUnLinkedLine();
-			if (flag || quitProcess)
+			if (solved || quitProcess)
 			{
-				if (flag) {
+				if (solved) {
 					easyPuzzle = true;
 				}
-				return flag;
+				return solved;
 			}
 			RetrySolvePuzzle();
-			flag = IterativelySolvePuzzle();
+			solved = IterativelySolvePuzzle();
 			SetUnLinkedLine();
-			if (flag || quitProcess)
+			if (solved || quitProcess)
 			{
-				return flag;
+				return solved;
 			}
 			// Snapshot of the clues, because the next loop writes derived counts into currentData
 			// only to help the solver; they are restored afterwards.
-			string[,] array = new string[gridDimensionX, gridDimensionY];
-			Array.Copy(currentData, array, currentData.Length);
+			string[,] clues = new string[gridDimensionX, gridDimensionY];
+			Array.Copy(currentData, clues, currentData.Length);
 			for (int i = 0; i < gridDimensionY; i++)
 			{
 				for (int j = 0; j < gridDimensionX; j++)
 				{
-					int num = j + i * (gridDimensionX + 1);
+					int index = j + i * (gridDimensionX + 1);
 					// A cell counts as decided only when all four of its edges (top, left, bottom,
 					// right in indexH/indexV) are no longer -1.
-					if (currentData[j, i].Equals(string.Empty) && indexH[num] != -1 && indexV[num] != -1 && indexH[num + gridDimensionX + 1] != -1 && indexV[num + 1] != -1)
+					if (currentData[j, i].Equals(string.Empty) && indexH[index] != -1 && indexV[index] != -1 && indexH[index + gridDimensionX + 1] != -1 && indexV[index + 1] != -1)
 					{
 						currentData[j, i] = GetLoopCount(j, i).ToString();
 					}
@@ -714,13 +713,13 @@ namespace LoopPuzzle
 			}
 			AddLinkLine();
 			RetrySolvePuzzle();
-			flag = IterativelySolvePuzzle();
+			solved = IterativelySolvePuzzle();
 			SetUnLinkedLine();
 			// The temporary clues are dropped whether or not this stage succeeded.
-			Array.Copy(array, currentData, array.Length);
-			if (flag || quitProcess)
+			Array.Copy(clues, currentData, clues.Length);
+			if (solved || quitProcess)
 			{
-				return flag;
+				return solved;
 			}
 			// Candidates for trial clues are empty cells with exactly one linked edge.
 			List<int[]> list = new List<int[]>();
@@ -734,8 +733,8 @@ namespace LoopPuzzle
 					}
 				}
 			}
-			array = new string[gridDimensionX, gridDimensionY];
-			Array.Copy(currentData, array, currentData.Length);
+			clues = new string[gridDimensionX, gridDimensionY];
+			Array.Copy(currentData, clues, currentData.Length);
 			for (int l = 0; l < list.Count; l++)
 			{
 				int loopCount = GetLoopCount(list[l][0], list[l][1]);
@@ -752,14 +751,14 @@ namespace LoopPuzzle
 				for (int n = loopCount; n < maxLoopCount; n++)
 				{
 					currentData[list[l][0], list[l][1]] = n.ToString();
-					flag = TryAllOver(list);
-					Array.Copy(array, currentData, array.Length);
-					if (flag || quitProcess)
+					solved = TryAllOver(list);
+					Array.Copy(clues, currentData, clues.Length);
+					if (solved || quitProcess)
 					{
 						break;
 					}
 				}
-				if (flag || quitProcess)
+				if (solved || quitProcess)
 				{
 					break;
 				}
@@ -768,18 +767,18 @@ namespace LoopPuzzle
 			// and only for puzzles entered by hand (placeMode 3).
 			if (!tryOver)
 			{
-				if (!flag && !quitProcess && placeMode.Equals(3))
+				if (!solved && !quitProcess && placeMode.Equals(3))
 				{
-					flag = IterativelySolvePuzzle();
+					solved = IterativelySolvePuzzle();
 					SetUnLinkedLine();
-					if (!flag) {
+					if (!solved) {
 						int j0 = GetLoopUnit();
 						while (true) {
 							RetrySolvePuzzle();
 							AddLinkLine2();
-							flag = IterativelySolvePuzzle();
+							solved = IterativelySolvePuzzle();
 							SetUnLinkedLine();
-							if (flag || quitProcess) {
+							if (solved || quitProcess) {
 								break;
 							}
 							int j1 = GetLoopUnit();
@@ -794,7 +793,7 @@ namespace LoopPuzzle
 				}
 				tryOver = true;
 			}
-			return flag;
+			return solved;
 		}
 	}
 }
