@@ -23,18 +23,18 @@ namespace LoopPuzzle
         private void ChangeFormSize(int flags)
         {
             //flags: 0:起動時, 1:サイズ変更時:, 2:読み込み時
-            double dWidth, dHeight, dWidth1, top, left, currentFontSize;
+            double dWidth, dHeight, gap, top, left, currentFontSize;
             Font font;
 
             if (flags == 0)
             {
                 // Startup width grows 20 px per column from a 200 px base. For example, 10 columns
                 // give (0.5+0.5)*400 = 400.
-                formWidth = ((double)gridDimensionX * 0.05 + 0.5) * 400;
+                formWidth = (gridDimensionX * 0.05 + 0.5) * 400;
                 dWidth = formWidth * gridDimensionY / gridDimensionX + 200;
                 // Startup height grows 30 px per row from 300. It is then capped so it never
                 // exceeds the width scaled by the grid's aspect ratio plus 200.
-                formHeight = ((double)gridDimensionY * 0.05 + 0.5) * 600;
+                formHeight = (gridDimensionY * 0.05 + 0.5) * 600;
                 if (formHeight > dWidth) {
                     formHeight = dWidth;
                 }
@@ -69,7 +69,7 @@ namespace LoopPuzzle
             height = formHeight * 0.75;
             // The cell size is the smaller per-cell fit of width and height, so the whole grid
             // stays visible. For example, 376/10=37.6 against 300/10=30 gives 30.
-            if (width / gridDimensionX < height / (float)gridDimensionY)
+            if (width / gridDimensionX < height / gridDimensionY)
             {
                 cellSize = (int)(width / gridDimensionX);
             }
@@ -82,8 +82,8 @@ namespace LoopPuzzle
             {
                 // After sizing, the startup window is shrunk to the grid plus fixed margins: 43 px
                 // horizontally and 198 px vertically for the toolbar, buttons and status bar.
-                formWidth = (int)(cellSize * gridDimensionX + 3 + 40);
-                formHeight = (int)(cellSize * gridDimensionY + 3 + 195);
+                formWidth = cellSize * gridDimensionX + 3 + 40;
+                formHeight = cellSize * gridDimensionY + 3 + 195;
 
                 width = button[0].Width + button[1].Width + button[2].Width + button[10].Width * 0.6;
                 // The window is kept at least wide enough for the first bottom row of buttons.
@@ -94,14 +94,14 @@ namespace LoopPuzzle
             ClientSize = new Size((int)formWidth, (int)formHeight);
 
             dWidth = button[6].Width;
-            dWidth1 = dWidth * 0.3;
+            gap = dWidth * 0.3;
             // Buttons 6 onward form one top row, centered, with gaps of 30% of button 6's width.
             // The width formula assumes five buttons from index 6.
-            width = button[6].Width + button[7].Width * 4 + dWidth1 * 4;
+            width = button[6].Width + button[7].Width * 4 + gap * 4;
             button[6].Location = new Point((int)((formWidth - width) / 2), (int)top);
             for (int i = 7; i < button.Length; i++)
             {
-                button[i].Location = new Point(button[i - 1].Right + (int)dWidth1, (int)top);
+                button[i].Location = new Point(button[i - 1].Right + (int)gap, (int)top);
             }
 
             top0 = top + 40;
@@ -144,12 +144,12 @@ namespace LoopPuzzle
                 textBox[i].Font = font;
                 textBox[i].Width = cellSize - 8;
                 textBox[i].Height = cellSize - 8;
-                int dr = i % gridDimensionX;
-                int du = i / gridDimensionX;
+                int col = i % gridDimensionX;
+                int row = i / gridDimensionX;
                 // Each text box is placed relative to its neighbour above or to the left, 8 px
                 // apart. The loop order (row-major) is therefore required, because earlier boxes
                 // must already be positioned.
-                if (du == 0)
+                if (row == 0)
                 {
                     top = 10;
                 }
@@ -157,7 +157,7 @@ namespace LoopPuzzle
                 {
                     top = textBox[i - gridDimensionX].Bottom + 8;
                 }
-                if (dr == 0)
+                if (col == 0)
                 {
                     left = 10;
                 }
@@ -177,22 +177,22 @@ namespace LoopPuzzle
 
             // The two bottom rows of three buttons are centered under the canvas, the second row
             // 1.3 button heights below the first.
-            width = button[0].Width + button[1].Width + button[2].Width + dWidth1 * 2;
+            width = button[0].Width + button[1].Width + button[2].Width + gap * 2;
             top = canvas.Bottom + dHeight;
             button[0].Location = new Point((int)((formWidth - width) / 2), (int)top);
             top = button[0].Top;
             for (int i = 1; i < 3; i++)
             {
-                button[i].Location = new Point(button[i - 1].Right + (int)dWidth1, (int)top);
+                button[i].Location = new Point(button[i - 1].Right + (int)gap, (int)top);
             }
 
-            width = button[3].Width + button[4].Width + button[5].Width + dWidth1 * 2;
+            width = button[3].Width + button[4].Width + button[5].Width + gap * 2;
             top = top + (int)(1.3f * dHeight);
             button[3].Location = new Point((int)((formWidth - width) / 2), (int)top);
             top = button[3].Top;
             for (int i = 4; i < 6; i++)
             {
-                button[i].Location = new Point(button[i - 1].Right + (int)dWidth1, (int)top);
+                button[i].Location = new Point(button[i - 1].Right + (int)gap, (int)top);
             }
             // フォームの AutoSize の代わりに、下段のボタンとステータスバーが収まるまで広げる
             if (button[3].Bottom + statusStrip1.Height > ClientSize.Height)
@@ -386,7 +386,7 @@ namespace LoopPuzzle
         private void DrawLinkLine1(int end)
         {
             Bitmap bitmap;
-            int r, u;
+            int col, row;
             int index;
 
             bitmap = new Bitmap(canvas.Width, canvas.Height);
@@ -400,40 +400,40 @@ namespace LoopPuzzle
                 {
                     break;
                 }
-                r = cvData[k][0];
-                u = cvData[k][1];
+                col = cvData[k][0];
+                row = cvData[k][1];
                 int d = cvData[k][2];
-                index = r + u * (gridDimensionX + 1);
+                index = col + row * (gridDimensionX + 1);
                 if (d == 0)
                 {
                     if (orgindexH[index] == -1 || indexH[index] == -1)
                     {
-                        lineH[r, u] = false;
-                        gr.DrawLine(new Pen(canvas.BackColor, 5), r * cellSize + 6, u * cellSize + 6, (r + 1) * cellSize + 6, u * cellSize + 6);
+                        lineH[col, row] = false;
+                        gr.DrawLine(new Pen(canvas.BackColor, 5), col * cellSize + 6, row * cellSize + 6, (col + 1) * cellSize + 6, row * cellSize + 6);
                     }
                 }
                 if (d == 1)
                 {
                     if (orgindexH[index] == 1 || indexH[index] == 1)
                     {
-                        lineH[r, u] = true;
-                        gr.DrawLine(new Pen(lineColor, 5), r * cellSize + 6, u * cellSize + 6, (r + 1) * cellSize + 6, u * cellSize + 6);
+                        lineH[col, row] = true;
+                        gr.DrawLine(new Pen(lineColor, 5), col * cellSize + 6, row * cellSize + 6, (col + 1) * cellSize + 6, row * cellSize + 6);
                     }
                 }
                 if (d == 2)
                 {
                     if (orgindexV[index] == -1 || indexV[index] == -1)
                     {
-                        lineV[r, u] = false;
-                        gr.DrawLine(new Pen(canvas.BackColor, 5), r * cellSize + 6, u * cellSize + 6, r * cellSize + 6, (u + 1) * cellSize + 6);
+                        lineV[col, row] = false;
+                        gr.DrawLine(new Pen(canvas.BackColor, 5), col * cellSize + 6, row * cellSize + 6, col * cellSize + 6, (row + 1) * cellSize + 6);
                     }
                 }
                 if (d == 3)
                 {
                     if (orgindexV[index] == 1 || indexV[index] == 1)
                     {
-                        lineV[r, u] = true;
-                        gr.DrawLine(new Pen(lineColor, 5), r * cellSize + 6, u * cellSize + 6, r * cellSize + 6, (u + 1) * cellSize + 6);
+                        lineV[col, row] = true;
+                        gr.DrawLine(new Pen(lineColor, 5), col * cellSize + 6, row * cellSize + 6, col * cellSize + 6, (row + 1) * cellSize + 6);
                     }
                 }
             }
@@ -496,15 +496,15 @@ namespace LoopPuzzle
             {
                 if (!saveData)
                 {
-                    int dg = ConfirmSaveData();
-                    if (dg == 1)
+                    int answer = ConfirmSaveData();
+                    if (answer == 1)
                     {
                         if (!ExportData())
                         {
                             return false;
                         }
                     }
-                    else if (dg == 2)
+                    else if (answer == 2)
                     {
                         return false;
                     }
@@ -535,14 +535,13 @@ namespace LoopPuzzle
                     placeMode = -1;
                 }
 
-                int dr;
                 buttonEnabled.Clear();
                 // In solve mode buttons 0-4 are re-enabled, otherwise only 0-2. Button 3 is left
                 // off when solveType is 1.
-                dr = placeMode == 3 ? 5 : 3;
+                int allBtn = placeMode == 3 ? 5 : 3;
                 for (int i = 0; i < button.Length; i++)
                 {
-                    if (i < dr)
+                    if (i < allBtn)
                     {
                         if (solveType != 1 || i != 3)
                         {
@@ -578,15 +577,15 @@ namespace LoopPuzzle
 
             if (!saveData)
             {
-                int dg = ConfirmSaveData();
-                if (dg == 1)
+                int answer = ConfirmSaveData();
+                if (answer == 1)
                 {
                     if (!ExportData())
                     {
                         return;
                     }
                 }
-                else if (dg == 2)
+                else if (answer == 2)
                 {
                     return;
                 }
@@ -657,7 +656,7 @@ namespace LoopPuzzle
                 Byte[] buffer = new Byte[originalData.Count];
                 for (int i = 0; i < originalData.Count; i++)
                 {
-                    buffer.SetValue((Byte)originalData[i], i);
+                    buffer[i] = (Byte)originalData[i];
                 }
 
                 zipped.Close();
@@ -731,26 +730,26 @@ namespace LoopPuzzle
                     for (int i = 0; i < textBox.Length; i++)
                     {
                         canvas.Controls.Remove(textBox[i]);
-                        int dr, du;
-                        int x = i % gridDimensionX;
+                        int left, top;
+                        int colMod = i % gridDimensionX;
                         if (i / gridDimensionX == 0)
                         {
-                            du = (int)(top0 + 15);
+                            top = (int)(top0 + 15);
                         }
                         else
                         {
 
-                            du = textBox[i - gridDimensionX].Bottom + 4;
+                            top = textBox[i - gridDimensionX].Bottom + 4;
                         }
-                        if (x == 0)
+                        if (colMod == 0)
                         {
-                            dr = (int)((formWidth - cellSize * gridDimensionX) * 0.5 + 5);
+                            left = (int)((formWidth - cellSize * gridDimensionX) * 0.5 + 5);
                         }
                         else
                         {
-                            dr = textBox[i - 1].Right + 4;
+                            left = textBox[i - 1].Right + 4;
                         }
-                        textBox[i].Location = new Point(dr, du);
+                        textBox[i].Location = new Point(left, top);
                         Controls.Add(textBox[i]);
                     }
                 }
@@ -1105,15 +1104,13 @@ namespace LoopPuzzle
 
             if (dlg.ShowDialog() == DialogResult.OK)
             {
-                object[] oArray = new object[3] { dlg.PageSettings.Margins, dlg.PageSettings.PaperSize, dlg.PageSettings.Landscape };
-
-                leftMargin = ((Margins)oArray.GetValue(0)).Left;
-                rightMargin = ((Margins)oArray.GetValue(0)).Right;
-                topMargin = ((Margins)oArray.GetValue(0)).Top;
-                bottomMargin = ((Margins)oArray.GetValue(0)).Bottom;
-                paperSize = (PaperSize)oArray.GetValue(1);
+                leftMargin = dlg.PageSettings.Margins.Left;
+                rightMargin = dlg.PageSettings.Margins.Right;
+                topMargin = dlg.PageSettings.Margins.Top;
+                bottomMargin = dlg.PageSettings.Margins.Bottom;
+                paperSize = dlg.PageSettings.PaperSize;
                 paperKind = paperSize.Kind;
-                landScape = (bool)oArray.GetValue(2);
+                landScape = dlg.PageSettings.Landscape;
             }
         }
 
