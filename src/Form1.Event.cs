@@ -160,7 +160,7 @@ namespace LoopPuzzle
                     toolStripButton[k].Enabled = true;
             }
 
-            if (solveMode)                                      // Function "1. Solve the puzzle".
+            if (solveMode)
             {
                 // In full-solve mode every undecided or empty segment gets a text block, and every
                 // drawn segment loses it.
@@ -191,7 +191,7 @@ namespace LoopPuzzle
 
                 SetCurrentCell();
                 bEnable = 3;
-                if (isNext && !quitProcess)                      // Function "2. Proceed to the next step".
+                if (isNext && !quitProcess)
                 {
                     tempindexH = new int[(gridDimensionX + 1) * (gridDimensionY + 1)];
                     tempindexV = new int[(gridDimensionX + 1) * (gridDimensionY + 1)];
@@ -267,8 +267,7 @@ namespace LoopPuzzle
                             // left or one row up.
                             if (GetLinkCount(x, y) == 1)
                             {
-                                List<int> linkedLine = new List<int>();
-                                linkedLine = GetLinkFreeLine(x, y);
+                                List<int> linkedLine = GetLinkFreeLine(x, y);
                                 if (linkedLine.Count == 1)
                                 {
                                     if (linkedLine[0] == 1)
@@ -420,7 +419,7 @@ namespace LoopPuzzle
                     return;
                 }
             }
-            else                                                // Function "0. Reset the puzzle"
+            else
             {
                 SetStatusLabel(1, string.Empty);
                 timeCount = 0;
@@ -727,13 +726,12 @@ namespace LoopPuzzle
             bool res = false;
             int lUnit1, lUnit2;
             int[] tempindexH, tempindexV;
-            bool s;
+            bool looseEnd;
 
             // The number of decided segments serves as the progress measure. Example: 40 before a
             // pass and 40 after means nothing changed, so the loop stops.
             lUnit1 = GetLoopUnit();
 
-            // Check for repetition processing "1. solve the puzzle" for exceptional "2-Solve-$-then-x-Solve-$"
             tempindexH = new int[(gridDimensionX + 1) * (gridDimensionY + 1)];
             tempindexV = new int[(gridDimensionX + 1) * (gridDimensionY + 1)];
             Array.Copy(indexH, tempindexH, indexH.Length);
@@ -752,7 +750,6 @@ namespace LoopPuzzle
                     Array.Copy(indexH, tempindexH, indexH.Length);
                     Array.Copy(indexV, tempindexV, indexV.Length);
                 }
-                // End repetition processing for exceptional "2-Solve-$-then-x-Solve-$".
 
                 if (lUnit2 == lUnit1)
                     break;
@@ -761,41 +758,41 @@ namespace LoopPuzzle
             }
 
             allSolved = false;
-            s = true;
+            looseEnd = true;
 
             for (int y = 0; y < gridDimensionY + 1; y++)
             {
                 for (int x = 0; x < gridDimensionX + 1; x++)
                 {
-                    // s is reset for every point, so only a loop end found at this point breaks
-                    // out. With a grid of zero points s stays true.
-                    s = false;
+                    // looseEnd is reset for every point, so only a loop end found at this
+                    // point breaks out. With a grid of zero points looseEnd stays true.
+                    looseEnd = false;
                     int index = x + y * (gridDimensionX + 1);
                     if (indexH[index] == 1 || indexV[index] == 1)
                     {
                         if (GetLinkCount(x, y) == 1)
                         {
-                            s = true;
+                            looseEnd = true;
                             break;
                         }
                         // The far ends of a point's right and down segments are checked too. The x
                         // and y bounds keep these lookups inside the grid.
                         if (x < gridDimensionX && indexH[index] == 1 && GetLinkCount(x + 1, y) == 1)
                         {
-                            s = true;
+                            looseEnd = true;
                             break;
                         }
                         if (y < gridDimensionY && indexV[index] == 1 && GetLinkCount(x, y + 1) == 1)
                         {
-                            s = true;
+                            looseEnd = true;
                             break;
                         }
                     }
                 }
-                if (s)
+                if (looseEnd)
                     break;
             }
-            if (!s)
+            if (!looseEnd)
             {
                 res = true;
                 // In step mode allSolved is left false here, so that paging still runs.
