@@ -60,29 +60,29 @@ namespace LoopPuzzle
                             // Points are stored row-major with gridDimensionX + 1 points per row.
                             // For example, with gridDimensionX = 4, point (col 2, row 3) is at 2 +
                             // 3 * 5 = 17.
-                            int temp = l + k * (gridDimensionX + 1);
+                            int index = l + k * (gridDimensionX + 1);
 
                             // The comparison runs before the restore below, so it sees
                             // indexH/indexV as they were on entry.
-                            if (((indexH[temp] == orgindexH[temp]) && (indexH[temp] != hindex[temp])) ||
-                                ((indexV[temp] == orgindexV[temp]) && (indexV[temp] != vindex[temp])))
+                            if (((indexH[index] == orgindexH[index]) && (indexH[index] != hindex[index])) ||
+                                ((indexV[index] == orgindexV[index]) && (indexV[index] != vindex[index])))
                             {
                                 solved = true;
                             }
                             
-                            if (indexH[temp] != orgindexH[temp])
+                            if (indexH[index] != orgindexH[index])
                             {
-                                indexH[temp] = orgindexH[temp];
+                                indexH[index] = orgindexH[index];
                             }
 
-                            if (indexV[temp] != orgindexV[temp])
+                            if (indexV[index] != orgindexV[index])
                             {
-                                indexV[temp] = orgindexV[temp];
+                                indexV[index] = orgindexV[index];
                             }
                             // An edge marked 0 in hindex/vindex that differs from the restored
                             // value makes the result false.
-                            if (((hindex[temp] == 0) && (indexH[temp] != hindex[temp])) ||
-                                ((vindex[temp] == 0) && (indexV[temp] != vindex[temp])))
+                            if (((hindex[index] == 0) && (indexH[index] != hindex[index])) ||
+                                ((vindex[index] == 0) && (indexV[index] != vindex[index])))
                             {
                                 return false;
                             }
@@ -100,7 +100,7 @@ namespace LoopPuzzle
         /// </summary>
         private void SetcvData(int[] hindex, int[] vindex)
         {
-            int temp;
+            int index;
             // Entries are appended to cvData without clearing it, so earlier records stay ahead of
             // the new ones.
             int parameter = 0;
@@ -109,11 +109,11 @@ namespace LoopPuzzle
             {
                 for (int j = 0; j < gridDimensionX + 1; j++)
                 {
-                    temp = j + i * (gridDimensionX + 1);
+                    index = j + i * (gridDimensionX + 1);
 
-                    if ((indexH[temp] == orgindexH[temp]) && (indexH[temp] != hindex[temp]))
+                    if ((indexH[index] == orgindexH[index]) && (indexH[index] != hindex[index]))
                     {
-                        if (indexH[temp] == 0)
+                        if (indexH[index] == 0)
                         {
                             parameter = 5;
                         }
@@ -123,9 +123,9 @@ namespace LoopPuzzle
                         }
                         cvData.Add(new int[] { j, i, parameter });
                     }
-                    if ((indexV[temp] == orgindexV[temp]) && (indexV[temp] != vindex[temp]))
+                    if ((indexV[index] == orgindexV[index]) && (indexV[index] != vindex[index]))
                     {
-                        if (indexV[temp] == 0)
+                        if (indexV[index] == 0)
                         {
                             parameter = 7;
                         }
@@ -149,7 +149,7 @@ namespace LoopPuzzle
         /// </summary>
         private int LoopCount(int count, ref int col, ref int row)
         {
-            int temp = count;
+            int lastCount = count;
             List<Point> points = new List<Point>();
 
             // Directions are tried in the order left, right, up, down, and only the first usable
@@ -157,29 +157,29 @@ namespace LoopPuzzle
             do
             {
                 Point point = new Point(col, row);
-                int temp1 = col + row * (gridDimensionX + 1);
+                int index = col + row * (gridDimensionX + 1);
 
                 // For a horizontal edge, indexH at a point is the edge to its right. The edge to
-                // the left of (col, row) therefore sits at temp1 - 1.
-                if ((col > 0) && (indexH[temp1 - 1] == 1) && (points.IndexOf(new Point(col - 1, row)) == -1))
+                // the left of (col, row) therefore sits at index - 1.
+                if ((col > 0) && (indexH[index - 1] == 1) && (points.IndexOf(new Point(col - 1, row)) == -1))
                 {
                     points.Add(point);
                     col--;
                     count++;
                 }
-                else if ((col < gridDimensionX) && (indexH[temp1] == 1) && (points.IndexOf(new Point(col + 1, row)) == -1))
+                else if ((col < gridDimensionX) && (indexH[index] == 1) && (points.IndexOf(new Point(col + 1, row)) == -1))
                 {
                     points.Add(point);
                     col++;
                     count++;
                 }
-                else if ((row > 0) && (indexV[temp1 - gridDimensionX - 1] == 1) && (points.IndexOf(new Point(col, row - 1)) == -1))
+                else if ((row > 0) && (indexV[index - gridDimensionX - 1] == 1) && (points.IndexOf(new Point(col, row - 1)) == -1))
                 {
                     points.Add(point);
                     row--;
                     count++;
                 }
-                else if ((row < gridDimensionY) && (indexV[temp1] == 1) && (points.IndexOf(new Point(col, row + 1)) == -1))
+                else if ((row < gridDimensionY) && (indexV[index] == 1) && (points.IndexOf(new Point(col, row + 1)) == -1))
                 {
                     points.Add(point);
                     row++;
@@ -187,11 +187,11 @@ namespace LoopPuzzle
                 }
                 // No step was possible on this pass, so the loop stops here. Without this check a
                 // point with two links that are both already visited would spin forever.
-                if (count == temp)
+                if (count == lastCount)
                 {
                     break;
                 }
-                temp = count;
+                lastCount = count;
             }
             while (GetLinkCount(col, row) == 2);
 
@@ -214,13 +214,13 @@ namespace LoopPuzzle
             {
                 for (int j = 0; j < gridDimensionX + 1; j++)
                 {
-                    int temp = j + i* (gridDimensionX + 1);
+                    int index = j + i* (gridDimensionX + 1);
 
-                    if (indexH[temp] == 1)
+                    if (indexH[index] == 1)
                     {
                         count++;
                     }
-                    if (indexV[temp] == 1)
+                    if (indexV[index] == 1)
                     {
                         count++;
                     }
@@ -238,43 +238,43 @@ namespace LoopPuzzle
         /// </summary>
         private void IsOutsideBlock(ref int col, ref int row)
         {
-            int temp = col;
-            int temp1 = row;
+            int startCol = col;
+            int startRow = row;
             List<Point> points = new List<Point>();
 
             do
             {
                 Point point = new Point(col, row);
-                int temp2 = col + row * (gridDimensionX + 1);
+                int index = col + row * (gridDimensionX + 1);
 
-                if ((col > 0) && (indexH[temp2 - 1] == 1) && (points.IndexOf(new Point(col - 1, row)) == -1))
+                if ((col > 0) && (indexH[index - 1] == 1) && (points.IndexOf(new Point(col - 1, row)) == -1))
                 {
                     points.Add(point);
                     col--;
                 }
-                else if ((col < gridDimensionX) && (indexH[temp2] == 1) && (points.IndexOf(new Point(col + 1, row)) == -1))
+                else if ((col < gridDimensionX) && (indexH[index] == 1) && (points.IndexOf(new Point(col + 1, row)) == -1))
                 {
                     points.Add(point);
                     col++;
                 }
-                else if ((row > 0) && (indexV[temp2 - gridDimensionX - 1] == 1) && (points.IndexOf(new Point(col, row - 1)) == -1))
+                else if ((row > 0) && (indexV[index - gridDimensionX - 1] == 1) && (points.IndexOf(new Point(col, row - 1)) == -1))
                 {
                     points.Add(point);
                     row--;
                 }
-                else if ((row < gridDimensionY) && (indexV[temp2] == 1) && (points.IndexOf(new Point(col, row + 1)) == -1))
+                else if ((row < gridDimensionY) && (indexV[index] == 1) && (points.IndexOf(new Point(col, row + 1)) == -1))
                 {
                     points.Add(point);
                     row++;
                 }
-                // The border test uses the start row kept in temp1. Reaching a side column on the
-                // start row therefore does not end the walk. A pass that took no step ends it.
-                if ((point == new Point(col, row)) || (GetLinkCount(col, row) != 2)  || ((row != temp1) && (col == 0 || col == gridDimensionX)))
+                // The border test uses startRow. Reaching a side column on the start row
+                // therefore does not end the walk. A pass that took no step ends it.
+                if ((point == new Point(col, row)) || (GetLinkCount(col, row) != 2)  || ((row != startRow) && (col == 0 || col == gridDimensionX)))
                 {
                     break;
                 }
             }
-            while ((col == temp) || (row != 0 && row != gridDimensionY));
+            while ((col == startCol) || (row != 0 && row != gridDimensionY));
             points.Clear();
         }
 
@@ -287,7 +287,7 @@ namespace LoopPuzzle
         /// </summary>
         private List<int[]> GetCandidateLink(int j, int i)
         {
-            int temp, temp1, temp2;
+            int farCol, farRow, tried;
             List<int[]> result = new List<int[]>();
 
             // Direction codes are 0 up, 1 right, 2 down, 3 left. Directions that would leave the
@@ -314,23 +314,23 @@ namespace LoopPuzzle
                 {
                     if (k == 0)
                     {
-                        temp2 = 0;
+                        tried = 0;
                         bool blocked = true;
 
                         // Only a far end with no links is checked further. If it already has a
-                        // link, blocked stays true and temp2 stays 0, so the edge is accepted.
+                        // link, blocked stays true and tried stays 0, so the edge is accepted.
                         if (GetLinkCount(j, i - 1) < 1)
                         {
-                            temp = j;
-                            temp1 = i - 1;
+                            farCol = j;
+                            farRow = i - 1;
 
                             for (int l = 0; l < 4; l++)
                             {
-                                if ((temp1 == 0) && (l == 0))
+                                if ((farRow == 0) && (l == 0))
                                 {
                                     continue;
                                 }
-                                if ((temp == gridDimensionX) && (l == 1))
+                                if ((farCol == gridDimensionX) && (l == 1))
                                 {
                                     continue;
                                 }
@@ -340,12 +340,12 @@ namespace LoopPuzzle
                                 {
                                     continue;
                                 }
-                                if ((temp == 0) && (l == 3))
+                                if ((farCol == 0) && (l == 3))
                                 {
                                     continue;
                                 }
-                                temp2++;
-                                if (CanDrawLine(l, temp, temp1))
+                                tried++;
+                                if (CanDrawLine(l, farCol, farRow))
                                 {
                                     blocked = false;
                                     break;
@@ -353,10 +353,10 @@ namespace LoopPuzzle
                             }
                         }
                         
-                        // temp2 == 0 means no direction was examined, which happens when the far
+                        // tried == 0 means no direction was examined, which happens when the far
                         // end already had links. In that case the edge is kept. Otherwise the edge
                         // is kept only if some onward direction was found drawable.
-                        if ((temp2 == 0) || !blocked)
+                        if ((tried == 0) || !blocked)
                         {
                             result.Add(new int[] { k, j, i - 1 });
                         }
@@ -364,24 +364,24 @@ namespace LoopPuzzle
                     else if (k == 1)
                     {
                         bool blocked = true;
-                        temp2 = 0;
+                        tried = 0;
 
                         if (GetLinkCount(j + 1, i) < 1)
                         {
-                            temp = j + 1;
-                            temp1 = i;
+                            farCol = j + 1;
+                            farRow = i;
 
                             for (int l = 0; l < 4; l++)
                             {
-                                if ((temp1 == 0) && (l == 0))
+                                if ((farRow == 0) && (l == 0))
                                 {
                                     continue;
                                 }
-                                if ((temp == gridDimensionX) && (l == 1))
+                                if ((farCol == gridDimensionX) && (l == 1))
                                 {
                                     continue;
                                 }
-                                if ((temp1 == gridDimensionY) && (l == 2))
+                                if ((farRow == gridDimensionY) && (l == 2))
                                 {
                                     continue;
                                 }
@@ -390,15 +390,15 @@ namespace LoopPuzzle
                                 {
                                     continue;
                                 }
-                                temp2++;
-                                if (CanDrawLine(l, temp, temp1))
+                                tried++;
+                                if (CanDrawLine(l, farCol, farRow))
                                 {
                                     blocked = false;
                                     break;
                                 }
                             }
                         }
-                        if ((temp2 == 0) || !blocked)
+                        if ((tried == 0) || !blocked)
                         {
                             result.Add(new int[] { k, j, i });
                         }
@@ -406,12 +406,12 @@ namespace LoopPuzzle
                     else if (k == 2)
                     {
                         bool blocked = true;
-                        temp2 = 0;
+                        tried = 0;
 
                         if (GetLinkCount(j, i + 1) < 1)
                         {
-                            temp = j;
-                            temp1 = i + 1;
+                            farCol = j;
+                            farRow = i + 1;
 
                             for (int l = 0; l < 4; l++)
                             {
@@ -420,27 +420,27 @@ namespace LoopPuzzle
                                 {
                                     continue;
                                 }
-                                if ((temp == gridDimensionX) && (l == 1))
+                                if ((farCol == gridDimensionX) && (l == 1))
                                 {
                                     continue;
                                 }
-                                if ((temp1 == gridDimensionY) && (l == 2))
+                                if ((farRow == gridDimensionY) && (l == 2))
                                 {
                                     continue;
                                 }
-                                if ((temp == 0) && (l == 3))
+                                if ((farCol == 0) && (l == 3))
                                 {
                                     continue;
                                 }
-                                temp2++;
-                                if (CanDrawLine(l, temp, temp1))
+                                tried++;
+                                if (CanDrawLine(l, farCol, farRow))
                                 {
                                     blocked = false;
                                     break;
                                 }
                             }
                         }
-                        if ((temp2 == 0) || !blocked)
+                        if ((tried == 0) || !blocked)
                         {
                             result.Add(new int[] { k, j, i });
                         }
@@ -448,16 +448,16 @@ namespace LoopPuzzle
                     else if (k == 3)
                     {
                         bool blocked = true;
-                        temp2 = 0;
+                        tried = 0;
 
                         if (GetLinkCount(j - 1, i) < 1)
                         {
-                            temp = j - 1;
-                            temp1 = i;
+                            farCol = j - 1;
+                            farRow = i;
 
                             for (int l = 0; l < 4; l++)
                             {
-                                if ((temp1 == 0) && (l == 0))
+                                if ((farRow == 0) && (l == 0))
                                 {
                                     continue;
                                 }
@@ -466,23 +466,23 @@ namespace LoopPuzzle
                                 {
                                     continue;
                                 }
-                                if ((temp1 == gridDimensionY) && (l == 2))
+                                if ((farRow == gridDimensionY) && (l == 2))
                                 {
                                     continue;
                                 }
-                                if ((temp == 0) && (l == 3))
+                                if ((farCol == 0) && (l == 3))
                                 {
                                     continue;
                                 }
-                                temp2++;
-                                if (CanDrawLine(l, temp, temp1))
+                                tried++;
+                                if (CanDrawLine(l, farCol, farRow))
                                 {
                                     blocked = false;
                                     break;
                                 }
                             }
                         }
-                        if ((temp2 == 0) || !blocked)
+                        if ((tried == 0) || !blocked)
                         {
                             // For a left edge, the stored point is (j - 1, i), the left end, to
                             // match where indexH keeps that edge.
@@ -1159,9 +1159,9 @@ namespace LoopPuzzle
         private void button_Click(object sender, EventArgs e)
         {
             int i = 0;
-            foreach (Button button in button)
+            foreach (Button b in button)
             {
-                if (button.Equals((Button)sender))
+                if (b.Equals(sender))
                 {
                     break;
                 }
