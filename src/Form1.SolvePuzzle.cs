@@ -32,7 +32,7 @@ namespace LoopPuzzle
                 // the current step so IsPuzzleSolved can compare against it.
                 int[] indexCopyH = new int[(gridDimensionX + 1) * (gridDimensionY + 1)];
                 int[] indexCopyV = new int[(gridDimensionX + 1) * (gridDimensionY + 1)];
-                int X, Y;
+                int col, row;
                 for (j = 0; j < gridDimensionY; j++)
                 {
                     for (i = 0; i < gridDimensionX; i++)
@@ -2241,8 +2241,8 @@ namespace LoopPuzzle
                 // This closing pass visits every vertex, including those on the right and bottom
                 // borders that the cell sweep never reaches. At a loose end with several
                 // candidates, each candidate going right (1) or down (2) is tried by walking from
-                // its far vertex with LoopCount. The code treats X and Y ending back at (i, j) as
-                // the candidate closing the chain.
+                // its far vertex with LoopCount. The code treats col and row ending back at
+                // (i, j) as the candidate closing the chain.
                 for (j = 0; j < gridDimensionY + 1; j++)
                 {
                     for (i = 0; i < gridDimensionX + 1; i++)
@@ -2260,13 +2260,13 @@ namespace LoopPuzzle
                                 {
                                     if (candidateLinks[k][0] == 2 || candidateLinks[k][0] == 1)
                                     {
-                                        // X and Y start at the candidate's far vertex. LoopCount
+                                        // col and row start at the candidate's far vertex. LoopCount
                                         // updates them through ref to where its walk ends.
-                                        X = candidateLinks[k][0] == 1 ? i + 1 : i;
-                                        Y = candidateLinks[k][0] == 2 ? j + 1 : j;
-                                        currentLoopCount = LoopCount(0, ref X, ref Y);
+                                        col = candidateLinks[k][0] == 1 ? i + 1 : i;
+                                        row = candidateLinks[k][0] == 2 ? j + 1 : j;
+                                        currentLoopCount = LoopCount(0, ref col, ref row);
                                         int totalLoopCount = TotalLoopCount();
-                                        if (i == X && j == Y)
+                                        if (i == col && j == row)
                                         {
                                             start_point = candidateLinks[k][1] + candidateLinks[k][2] * (gridDimensionX + 1);
                                             // When the walked count differs from TotalLoopCount(),

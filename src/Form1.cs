@@ -613,7 +613,6 @@ namespace LoopPuzzle
             {
                 return false;
             }
-            rndVal = 0;
             // Repeatedly pulls an outside "2" cell that sits between two parallel lines into the
             // inside, when BreakRoute allows it in both directions. Each change rotates the cell's
             // lines by 90°, so neighbours across the removed lines lose 1 and neighbours across
@@ -725,7 +724,6 @@ namespace LoopPuzzle
                 {
                     break;
                 }
-                rndVal++;
             }
             if (quitProcess)
             {
