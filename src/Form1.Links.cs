@@ -7,7 +7,7 @@ namespace LoopPuzzle
 	public partial class Form1 : Form
 	{
 		/// <summary>
-		/// Set impossible-to-exist edges to "non-existent" (ie., -1)
+		/// Set impossible-to-exist edges to "non-existent" (ie., 0)
 		/// </summary>
 		private void SetUnLinkedLine()
 		{
@@ -431,7 +431,7 @@ namespace LoopPuzzle
 			int k = col + row * (gridDimensionX + 1);
 			List<int> emptyGrid = new List<int>();
 
-			// Directions follow IsLinkBlocked: 0 up, 1 right, 2 down, 3 left. An edge is offered
+			// Directions follow GetCandidateLink: 0 up, 1 right, 2 down, 3 left. An edge is offered
 			// only while it is undecided and its far point has fewer than two lines.
 			if (col < gridDimensionX && indexH[k] == -1 && GetLinkCount(col + 1, row) < 2)	
 				emptyGrid.Add(1);
