@@ -772,7 +772,7 @@ namespace LoopPuzzle
 					solved = IterativelySolvePuzzle();
 					SetUnLinkedLine();
 					if (!solved) {
-						int j0 = GetLoopUnit();
+						int lUnit1 = GetLoopUnit();
 						while (true) {
 							RetrySolvePuzzle();
 							AddLinkLine2();
@@ -781,13 +781,13 @@ namespace LoopPuzzle
 							if (solved || quitProcess) {
 								break;
 							}
-							int j1 = GetLoopUnit();
+							int lUnit2 = GetLoopUnit();
 							// Stops when a round leaves the loop count unchanged, which prevents
 							// an endless loop when no progress is made.
-							if (j1 == j0) {
+							if (lUnit2 == lUnit1) {
 								break;
 							}
-							j0 = j1;
+							lUnit1 = lUnit2;
 						}
 					}
 				}

@@ -482,7 +482,7 @@ namespace LoopPuzzle
         /// </summary>
         private bool QuitProcess(bool exit)
         {
-            if (!(currentThread == null))
+            if (currentThread != null)
                 if (currentThread.IsAlive) {
                     // Thread.Abort is used to stop the solver. quitProcess is set afterwards so
                     // that code checking the flag sees the stop.
